@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class NewsGenerator : MonoBehaviour 
+{
+	void Start () 
+	{
+		
+	}
+	
+	void Update () 
+	{
+		
+	}
+}

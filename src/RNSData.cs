@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class RNSData
+{
+    public Vector3 position;
+    public Vector3 velocity;
+    public float distance;
+};

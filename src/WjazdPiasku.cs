@@ -1,0 +1,24 @@
+using UnityEngine;
+
+/// <summary>
+/// Plays all sand inflow animations at the same time.
+/// </summary>
+public class WjazdPiasku : MonoBehaviour {
+	
+	public	Animation[] AnimacjeWlotu;
+	
+	void Awake()
+	{
+	}
+	
+	/// <summary>
+	/// Has no callers here and is never called by name.
+	/// </summary>
+	void StartWpadania()
+	{
+		for (int i = 0; i != AnimacjeWlotu.Length; ++i)
+		{
+			AnimacjeWlotu[i].Play();	
+		}
+	}
+}
