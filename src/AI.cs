@@ -3,6 +3,47 @@ using System.Collections;
 using UnityEngine;
 
 #region AI statemachine
+public enum aiStateID
+{
+	plywa_normalnie,
+	rozglada_sie,
+	plynie_do_jedzenia,
+	patrzy_na_jedzenie,
+	zjada_pokarm,
+	plynie_do_palca,
+	plynie_do_ciekawego,
+	patrzy_na_palec,
+	zdenerwowana,
+	bezpieczne_miejsce,
+	ucieka,
+	ukryta,
+	wpadanie,
+	normalne_plywanie = plywa_normalnie
+}
+
+public enum transitionEvent
+{
+	timer_w_stanie,
+	koniec_wpadania,
+	load_z_save,
+	wpadlo_jedzenie,
+	palec_dotyka,
+	nowy_przedmiot,
+	natarczywe_pukanie,
+	pukanie_w_szybke,
+	pukanie_w_szybke2x,
+	nowy_cel,
+	brak_jedzenia,
+	jedzenie_w_zasiegu,
+	zjada,
+	rozmyslila_sie_od_jedzenia,
+	zjedzony,
+	palec_koniec,
+	palec_blisko,
+	palec_daleko,
+	ukryla_sie
+}
+
 public class aiTransition
 {
 	public transitionEvent event_przejscia;

@@ -1,6 +1,14 @@
 using System;
 using UnityEngine;
 
+public enum BoxState
+{
+	idle,
+	falling,
+	waitForClick,
+	fadeOut
+}
+
 /// <summary>
 /// Drops a bonus chest at most once per calendar day, then moves it through falling, waiting for a
 /// tap and fading out before returning to idle.

@@ -1,5 +1,12 @@
 using UnityEngine;
 
+public enum eFishColour
+{
+	Orange,
+	Blue,
+	Citron
+}
+
 /// <summary>
 /// Swaps fish skins by colour, mood and theme, cross-fading between the current texture and the
 /// next over many frames.

@@ -14,7 +14,7 @@ public class FlurryWrapper : UnityEngine.MonoBehaviour
 		FlurryAnalytics.startSession( strKeyAndroid, false );
 	}
 
-	public static void logEvent( string eventName, bool isTimed )
+	public static void logEvent( string eventName, bool isTimed = false )
 	{
 		FlurryAnalytics.logEvent( eventName, isTimed );
 	}

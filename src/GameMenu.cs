@@ -45,7 +45,20 @@ public enum Buttons
     No,
     Restart,
     News_Banner,
-    BabymodeOnOf
+    BabymodeOnOf,
+    KategoriaKamienie,
+    KategoriaWraki,
+    KategoriaRosliny,
+    KategoriaRybie,
+    KategoriaDriftwood,
+    KategoriaZegary,
+    KategoriaBackdrops,
+    OptionClock,
+    OptionSound,
+    OpionBabyMode,
+    OptionCamera,
+    iCloud,
+    GooglePlus
 }
 
 public class GameMenu : MonoBehaviour

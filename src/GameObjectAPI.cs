@@ -1,5 +1,11 @@
 using UnityEngine;
 
+public enum GOAstate
+{
+    idle,
+    fadingIn,
+    fadingOut
+}
 
 /// <summary>
 /// API do obiektów GameObjectAPI

@@ -1,5 +1,20 @@
 using UnityEngine;
 
+public enum eTypPrzedmiotu {
+	Akwarium,
+	Babelki,
+	Jedzenie,
+	Ryba,
+	Themes,
+	Kamien,
+	Piasek,
+	Roslina,
+	Driftwood,
+	Tlo,
+	Zegar,
+	Ornament
+}
+
 public class Item_Shop : MonoBehaviour {
 	public int SaveID;
 	public string Nazwa;

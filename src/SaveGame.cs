@@ -9,7 +9,9 @@ public enum eFishMood
 {
     Normal,
     Agressive,
-    Depressed
+    Depressed,
+    Happy = Normal,
+    Hungry = Normal
 };
 
 

@@ -1,6 +1,23 @@
 using UnityEngine;
 using System;
 
+public enum TutorialStages
+{
+    eTutorialAkwarium,
+    eTutorialGravel,
+    eTutorialRyba,
+    eTutorialJedzenie,
+    eTutorialPlant
+}
+
+public enum MiniStage
+{
+    start,
+    task1,
+    task2,
+    end
+}
+
 /// <summary>
 /// The tutorial runs as a stage machine: SaveGame.CurrentStage picks the step and ministage steps
 /// through it once per frame.
