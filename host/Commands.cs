@@ -158,12 +158,89 @@ namespace Host
             {
                 Engine.Print("button " + button.ButtonID + " at " + Format(ScreenPoint(GuiCamera(), button.transform.position)) + Faded(button));
             }
+            ShowTank();
+            ShowItems();
         }
 
-        // Faded out (alpha 0) but still there: a tap on it still counts.
+        // What the shop and the theme put in the aquarium: each item (where, how big), the time each
+        // clock on screen shows, and the military theme's bombs and torpedoes.
+        static void ShowItems()
+        {
+            foreach (Object found in Object.FindObjectsOfType(typeof(item_info)))
+            {
+                Transform item = ((item_info)found).transform;
+                Vector3 p = item.position;
+                Engine.Print(string.Format(CultureInfo.InvariantCulture, "item {0} at {1:0.0} {2:0.0} {3:0.0}, scale {4:0.00}",
+                    item.name.Replace("(Clone)", ""), p.x, p.y, p.z, item.localScale.y));
+            }
+            foreach (Object found in Object.FindObjectsOfType(typeof(Zegar)))
+            {
+                Zegar clock = (Zegar)found;
+                if (ScreenCameras().Any(c => OnScreen(c, clock.transform.position)))
+                {
+                    Engine.Print("clock " + clock.name.Replace("(Clone)", "") + " shows " + clock.H1.cyferka + clock.H2.cyferka + ":" + clock.M1.cyferka + clock.M2.cyferka);
+                }
+            }
+            foreach (Object found in Object.FindObjectsOfType(typeof(MonoBehaviour)))
+            {
+                BombAI bomb = found as BombAI;
+                TorpedoAI torpedo = found as TorpedoAI;
+                GameObject mesh = bomb != null ? bomb.BulletMesh : torpedo != null ? torpedo.BulletMesh : null;
+                if (mesh != null)
+                {
+                    Vector3 p = ((Component)found).transform.position;
+                    Engine.Print(string.Format(CultureInfo.InvariantCulture, "{0} at {1:0.0} {2:0.0} {3:0.0}{4}",
+                        bomb != null ? "bomb" : "torpedo", p.x, p.y, p.z, mesh.activeSelf ? "" : ", exploded"));
+                }
+            }
+        }
+
+        // The aquarium behind the menu: each fish (where, what it does, how fast, the skin drawn or
+        // the two being blended), the food sinking and the fish's hunger.
+        static void ShowTank()
+        {
+            foreach (Object found in Object.FindObjectsOfType(typeof(FishAI)))
+            {
+                FishAI fish = (FishAI)found;
+                FishTextureChanger changer = fish.GetComponentInChildren<FishTextureChanger>();
+                Material skin = changer != null ? changer.renderer.sharedMaterials[0] : null;
+                string drawn = skin == null ? "none" : Name(skin.GetTexture("_MainTex"));
+                if (skin != null && skin.shader != null && skin.shader.name.EndsWith("Blend"))
+                {
+                    drawn += " -> " + Name(skin.GetTexture("_MainTex2")) + " " + Mathf.RoundToInt(skin.GetColor("_Color").a * 100) + "%";
+                }
+                Vector3 p = fish.transform.position;
+                Engine.Print(string.Format(CultureInfo.InvariantCulture, "fish {0} at {1:0.0} {2:0.0} {3:0.0}: {4}, speed {5:0.00}, skin {6}",
+                    fish._FishID, p.x, p.y, p.z, fish.AkutalneAI, fish.Speeeed, drawn));
+            }
+            if (SaveGame.instance != null)
+            {
+                string food = string.Join(" ", Object.FindObjectsOfType(typeof(Jedzenie)).Select(f => ((Jedzenie)f)._FoodType.ToString()));
+                Engine.Print("food: " + (food.Length > 0 ? food : "none") + ", hunger " + SaveGame.HungerMinutes + " min");
+            }
+            DirtMaster dirt = (DirtMaster)Object.FindObjectOfType(typeof(DirtMaster));
+            if (dirt != null && dirt._BaseDirt != null)
+            {
+                Texture mask = dirt._BaseDirt.renderer.sharedMaterial.mainTexture;
+                Vector3 thumb = dirt._Thumb.localPosition;
+                Engine.Print(string.Format(CultureInfo.InvariantCulture, "glass: saved mask {0}{1}", mask != null ? mask.width + "x" + mask.height : "none",
+                    dirt._Thumb.renderer.enabled ? string.Format(CultureInfo.InvariantCulture, ", finger wiping at {0:0.0} {1:0.0}", thumb.x, thumb.y) : ""));
+            }
+        }
+
+        static string Name(Texture texture)
+        {
+            return texture == null ? "none" : texture.name;
+        }
+
+        // Faded out (alpha 0) or not drawn, but still there: a tap on it still counts.
         static string Faded(Component component)
         {
             Renderer renderer = component.renderer;
+            if (renderer != null && !renderer.enabled)
+            {
+                return " (not drawn)";
+            }
             Material material = renderer != null ? renderer.sharedMaterial : null;
             return material != null && material.HasProperty("_Color") && material.GetColor("_Color").a < 0.01f ? " (faded out)" : "";
         }

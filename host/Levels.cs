@@ -16,6 +16,7 @@ namespace Host
         const int GuiLayer = 11;
         const int DialogLayer = 8;
         const int WallLayer = 13;
+        const int MovableLayer = 14;
         const float PagesX = 1000;
         const float PagesY = 1000;
         const float PageSpacing = 100;
@@ -26,14 +27,18 @@ namespace Host
         static readonly string[] TutorialTextIds =
             { "IQ_060", "IQ_061", "IQ_062", "IQ_063", "IQ_064", "IQ_065", "IQ_066", "IQ_067", "IQ_068", "IQ_069" };
         // The store's products: 0 the points pack, 1..7 the themes ThemesPage shows as purchase themes
-        // 0..6, 8 the bundle (Store.isWholePackBought reads 2, 4, 6 and 7 as its themes).
+        // 0..6, 8 the bundle (Store.isWholePackBought reads 2, 4, 6 and 7 as its themes). Theme ids
+        // follow the four free ones, so product 2 is theme 5 and product 6 theme 9, the themes that
+        // FishTextureChanger gives the Zombie and the Military skins. The ids are the Google Play
+        // SKUs (lower case) that IAPAndroid buys and restores; Store.convertOldSave maps old saves to an
+        // older set.
         static readonly string[] StoreIds =
         {
-            "pl.lorlarix.iQuariumHD.5000pts", "pl.lorlarix.iQuariumHD.5000pts.PirateTheme",
-            "pl.lorlarix.iQuariumHD.5000pts.ZombieTheme", "pl.lorlarix.iQuariumHD.GangstaTheme2",
-            "pl.lorlarix.iQuariumHD.PinkTheme", "pl.lorlarix.iQuariumHD.MilitaryTheme",
-            "pl.lorlarix.iQuariumHD.XmasTheme", "pl.lorlarix.iQuariumHD.2011Theme",
-            "pl.lorlarix.iQuariumHD.Bundle4Themes5000pts"
+            "pl.lorlarix.iquarium.5000pts", "pl.lorlarix.iquarium.5000pts.piratetheme",
+            "pl.lorlarix.iquarium.5000pts.zombietheme", "pl.lorlarix.iquarium.gangstatheme",
+            "pl.lorlarix.iquarium.pinktheme", "pl.lorlarix.iquarium.xmastheme",
+            "pl.lorlarix.iquarium.militarytheme", "pl.lorlarix.iquarium.2011theme",
+            "pl.lorlarix.iquarium.bundle4themes5000pts"
         };
 
         // The level being built: its roots in activation order, and what later objects refer to.
@@ -101,6 +106,7 @@ namespace Host
                 system._InAppsData[i]._Consumable = i == 0;
             }
 
+            BuildLocalization();
             Root("SaveGame").AddComponent<SaveGame>().mood_speed_modifier = 1;
             Root("Platform").AddComponent<Platform>();
             Root("MainLoop").AddComponent<MainLoop>();
@@ -128,6 +134,7 @@ namespace Host
             camera.farClipPlane = 1000;
             mainCamera.AddComponent<CameraControl>();
             BuildTank();
+            BuildBubbles();
             BuildBonus();
 
             // The GUI camera rig: GameMenu moves it in front of the page shown.
@@ -225,18 +232,26 @@ namespace Host
                 Item(go, 3, "Food_Blue", eTypPrzedmiotu.Jedzenie, 30, null),
                 Item(go, 4, "Food_Citron", eTypPrzedmiotu.Jedzenie, 100, null),
                 Item(go, 5, "Food_Aphrodisiac", eTypPrzedmiotu.Jedzenie, 500, null),
-                Item(go, 10, "Stone1", eTypPrzedmiotu.Kamien, 2, Decor("Stone1", -20, 6, 40)),
-                Item(go, 11, "Sand1", eTypPrzedmiotu.Piasek, 5, Decor("Sand1", 0, 3, 35)),
-                Item(go, 20, "Plant1", eTypPrzedmiotu.Roslina, 2, Decor("Plant1", 15, 10, 45)),
-                Item(go, 21, "Plant2", eTypPrzedmiotu.Roslina, 50, Decor("Plant2", -10, 10, 50)),
-                Item(go, 30, "Driftwood1", eTypPrzedmiotu.Driftwood, 10, Decor("Driftwood1", 25, 6, 40)),
+                Item(go, 10, "Stone1", eTypPrzedmiotu.Kamien, 2, Movable("Stone1", -20, 6, 40, 6, false)),
+                Item(go, 11, "Sand1", eTypPrzedmiotu.Piasek, 5, SandPrefab("Sand1", 0, 3, 35)),
+                Item(go, 20, "Plant1", eTypPrzedmiotu.Roslina, 2, Movable("Plant1", 15, 10, 45, 14, true)),
+                Item(go, 21, "Plant2", eTypPrzedmiotu.Roslina, 50, Movable("Plant2", -10, 10, 50, 14, true)),
+                Item(go, 30, "Driftwood1", eTypPrzedmiotu.Driftwood, 10, Movable("Driftwood1", 25, 6, 40, 6, false)),
                 Item(go, 40, "Backdrop1", eTypPrzedmiotu.Tlo, 20, Decor("Backdrop1", 0, 22, 63)),
-                Item(go, 50, "Clock1", eTypPrzedmiotu.Zegar, 200, Decor("Clock1", 30, 30, 60)),
-                Item(go, 60, "Wreck1", eTypPrzedmiotu.Ornament, 1000, Decor("Wreck1", -25, 6, 45)),
+                Item(go, 50, "Clock1", eTypPrzedmiotu.Zegar, 200, ClockPrefab("Clock1", 30, 30, 60)),
+                Item(go, 60, "Wreck1", eTypPrzedmiotu.Ornament, 1000, Decor("Wreck1", -25, 6, 45, true)),
+                Item(go, 41, "Backdrop2", eTypPrzedmiotu.Tlo, 300, Decor("Backdrop2", 0, 22, 63)),
+                // The water: owning it (save id 80) brings the finger (Shop.Palec); it is never sold.
+                Item(go, 80, "Aquarium", eTypPrzedmiotu.Akwarium, 0, Decor("Aquarium", 0, 22, 35)),
             };
+            System.Array.Find(shop.Inventory, item => item.SaveID == 80).isUnselectable = true;
             shop.ThemesIcons = Texs(4);
             shop.IAPThemesIcons = Texs(7);
-            shop.ThemeNames = new string[] { "Sea", "Night", "Coral", "Pirate", "Zombie", "Gangsta", "Pink", "Military", "Xmas", "2011" };
+            shop.ThemeNames = new string[] { "Sea", "Night", "Coral", "Pirate", "Zombie", "Gangsta", "Pink", "Xmas", "Military", "2011" };
+            foreach (string theme in shop.ThemeNames)
+            {
+                Resources.Register("#themes/" + theme, theme == "Military" ? MilitaryTheme() : Decor(theme, 0, 22, 62));
+            }
             shop.groundsNames = new string[0];
             shop.Palec = Prefab("Palec", palec =>
             {
@@ -262,12 +277,132 @@ namespace Host
             return item;
         }
 
-        static GameObject Decor(string name, float x, float y, float z)
+        // A rated one (the wreck) lets its purchase allow the rating prompt (RateTheApp).
+        static GameObject Decor(string name, float x, float y, float z, bool rated = false)
         {
             return Prefab(name, go =>
             {
                 go.transform.position = new Vector3(x, y, z);
                 Quad(go);
+                if (rated)
+                {
+                    go.AddComponent<RateTheApp>();
+                }
+            });
+        }
+
+        // A decoration the Move button lets the player drag (its collider on the layer the finger
+        // tests, Item_Movable); a plant also pops up when it arrives and grows with the points
+        // earned since it was bought.
+        static GameObject Movable(string name, float x, float y, float z, float height, bool plant)
+        {
+            return Prefab(name, go =>
+            {
+                go.transform.position = new Vector3(x, y, z);
+                go.layer = MovableLayer;
+                Quad(go);
+                go.AddComponent<BoxCollider>().size = new Vector3(6, height, 4);
+                go.AddComponent<Item_Movable>().root = go;
+                if (plant)
+                {
+                    Item_Growable growth = go.AddComponent<Item_Growable>();
+                    growth.IleRazyUrosnie = 2;
+                    growth.RosnijOsX = growth.RosnijOsY = growth.RosnijOsZ = true;
+                    growth.PunktowDoFull = 500;
+                    go.AddComponent<ArcadePopup>();
+                }
+            });
+        }
+
+        // Sand that its inflow animations pour in when it arrives (WjazdPiasku).
+        static GameObject SandPrefab(string name, float x, float y, float z)
+        {
+            return Prefab(name, go =>
+            {
+                go.transform.position = new Vector3(x, y, z);
+                Quad(go);
+                Animation inflow = Child(go, "Inflow").AddComponent<Animation>();
+                inflow.playAutomatically = false;
+                inflow.clip = Clip(inflow, "Wjazd", 2.0f);
+                go.AddComponent<WjazdPiasku>().AnimacjeWlotu = new Animation[] { inflow };
+            });
+        }
+
+        // A clock that drops from the drawer and lands (its clip's event), shows the time on its
+        // face and sets the GUI clock option while it is in the aquarium (GuiClock).
+        static GameObject ClockPrefab(string name, float x, float y, float z)
+        {
+            return Prefab(name, go =>
+            {
+                go.transform.position = new Vector3(x, y, z);
+                Quad(go);
+                Zegar clock = ClockFace(go);
+                clock._EmitterFalling = Child(go, "Falling").AddComponent<ParticleEmitter>();
+                clock._EmitterHitTheGround = Child(go, "HitTheGround").AddComponent<ParticleEmitter>();
+                Animation drop = go.AddComponent<Animation>();
+                drop.playAutomatically = false;
+                drop.clip = Clip(drop, "Wpadanie", 1.0f, "EvClockHitTheGround");
+                go.AddComponent<GuiClock>();
+            });
+        }
+
+        // Four digits (and a spare) cut from a strip of ten, with the blinking dots between them.
+        static Zegar ClockFace(GameObject go)
+        {
+            Zegar clock = go.AddComponent<Zegar>();
+            Cyferka[] digits = new Cyferka[5];
+            for (int i = 0; i < digits.Length; i++)
+            {
+                digits[i] = Quad(go, "Digit " + i, i - 2, 0, -0.1f).AddComponent<Cyferka>();
+            }
+            clock.H1 = digits[0];
+            clock.H2 = digits[1];
+            clock.M1 = digits[3];
+            clock.M2 = digits[4];
+            clock.K = digits[2];
+            clock._Dots = Quad(go, "Dots", 0, 0, -0.2f);
+            return clock;
+        }
+
+        // Theme 9's items: a ship at the surface that drops a bomb where it is tapped, and a
+        // submarine on the right that fires a torpedo at the tapped height.
+        static GameObject MilitaryTheme()
+        {
+            GameObject bomb = Shot("Bomb", true);
+            GameObject torpedo = Shot("Torpedo", false);
+            return Prefab("Military", go =>
+            {
+                GameObject ship = Quad(go, "Ship", 0, 42, 62);
+                ship.AddComponent<BoxCollider>().size = new Vector3(90, 6, 1);
+                ship.AddComponent<MilitaryThemeBomby>().BombPrefab = bomb;
+                GameObject submarine = Quad(go, "Submarine", 38, 15, 62);
+                submarine.AddComponent<BoxCollider>().size = new Vector3(10, 16, 1);
+                submarine.AddComponent<MilitaryThemeTorpedy>().TorpedoPrefab = torpedo;
+            });
+        }
+
+        static GameObject Shot(string name, bool bomb)
+        {
+            return Prefab(name, go =>
+            {
+                GameObject mesh = Quad(go, "Mesh", 0, 0);
+                ParticleEmitter trail = Child(go, "Trail").AddComponent<ParticleEmitter>();
+                ParticleEmitter boom = Child(go, "Boom").AddComponent<ParticleEmitter>();
+                boom.emit = false;
+                if (bomb)
+                {
+                    BombAI shot = go.AddComponent<BombAI>();
+                    shot.BulletMesh = mesh;
+                    shot.Trail = trail;
+                    shot.Boom = boom;
+                }
+                else
+                {
+                    TorpedoAI shot = go.AddComponent<TorpedoAI>();
+                    shot.BulletMesh = mesh;
+                    shot.Trail = trail;
+                    shot.Boom = boom;
+                }
             });
         }
 
@@ -285,10 +420,14 @@ namespace Host
                 {
                     Clip(animation, clip, 1.0f);
                 }
+                // The fall into the tank when the fish is bought: WpadanieRyby plays it and its end
+                // hands the fish back to FishAI.
+                animation.clip = Clip(animation, "wpadanie", 2.0f, "WpadanieKoniec");
                 FishAI fish = go.AddComponent<FishAI>();
                 fish.RandPredkosci = Rand(2, 6, 0.3f, 1.0f, 0.01f, 0.05f);
                 fish.RandSkrecania = Rand(1, 4, 0.5f, 1.5f, 0.02f, 0.1f);
                 fish.RandPoziomu = Rand(2, 5, 0.2f, 1.0f, 0.01f, 0.05f);
+                go.AddComponent<WpadanieRyby>();
                 Item_Growable growth = go.AddComponent<Item_Growable>();
                 growth.IleRazyUrosnie = 2;
                 growth.RosnijOsX = growth.RosnijOsY = growth.RosnijOsZ = true;
@@ -304,11 +443,14 @@ namespace Host
                 skin._FishAI = fish;
                 skin.material1 = solid;
                 skin.material2 = transparent;
-                skin.Orange_1 = skin.Orange_2 = skin.Orange_3 = Tex();
-                skin.Blue_1 = skin.Blue_2 = skin.Blue_3 = Tex();
-                skin.Citron_1 = skin.Citron_2 = skin.Citron_3 = Tex();
-                skin.Zombie = Tex();
-                skin.Military = Tex();
+                // One skin for each colour and mood (1 happy, 2 agressive, 3 depressed), named so a
+                // look at the tank tells them apart.
+                System.Func<string, Texture2D> named = n => { Texture2D t = Tex(); t.name = n; return t; };
+                skin.Orange_1 = named("Orange_1"); skin.Orange_2 = named("Orange_2"); skin.Orange_3 = named("Orange_3");
+                skin.Blue_1 = named("Blue_1"); skin.Blue_2 = named("Blue_2"); skin.Blue_3 = named("Blue_3");
+                skin.Citron_1 = named("Citron_1"); skin.Citron_2 = named("Citron_2"); skin.Citron_3 = named("Citron_3");
+                skin.Zombie = named("Zombie");
+                skin.Military = named("Military");
                 skin.Texture1 = skin.Texture2 = skin.Orange_1;
                 skin.shaderSolid1 = Shader.Find("Fish/Solid");
                 skin.shaderSolid2 = Shader.Find("Fish/Solid Blend");
@@ -349,6 +491,9 @@ namespace Host
         {
             return Prefab("Jedzenie " + name, go =>
             {
+                // Its own z axis points up (as a model from a modelling tool comes in), so the
+                // food sinks along its -z as Jedzenie moves it.
+                go.transform.rotation = Quaternion.Euler(-90, 0, 0);
                 Quad(go);
                 Jedzenie food = go.AddComponent<Jedzenie>();
                 food.life_time = 20;
@@ -381,17 +526,31 @@ namespace Host
             GameObject dirtCamera = Root("DirtCamera", 0, 22, -20);
             Camera camera = dirtCamera.AddComponent<Camera>();
             camera.orthographic = true;
-            camera.orthographicSize = 25;
+            // It sees the 20 x 10 area that DirtMaster maps the glass's UV onto (the thumb's place).
+            camera.orthographicSize = 5;
             DirtMaster dirt = dirtCamera.AddComponent<DirtMaster>();
             dirt._DirtAquariumPlane = glass;
             dirt._BrudnaSzyba = glass;
             dirt._BaseDirt = Quad(dirtCamera, "BaseDirt", 0, 0, 10);
             dirt._Thumb = Quad(dirtCamera, "Thumb", 0, 0, 1).transform;
+            dirt._Thumb.renderer.enabled = false;
             dirt._PatchDaddy = Child(dirtCamera, "Patches", 0, 0, 10);
-            dirt._Patches = new Transform[] { Prefab("Glon", go => Quad(go)).transform };
-            dirt._PatchHalfSpread = new Vector3(20, 10, 0);
+            dirt._Patches = new Transform[] { Glon("Glon Small", 2, 2), Glon("Glon Big", 4, 3) };
+            dirt._PatchHalfSpread = new Vector3(9, 4, 0);
             dirt._GlonGrowthCurve = AnimationCurve.Linear(0, 0, 30, 40);
             dirt._DirtGrowthSpeed = 1;
+        }
+
+        // An algae patch: a quad of its own size, built when DirtMaster places it (GenerateQuad).
+        static Transform Glon(string name, float width, float height)
+        {
+            return Prefab(name, go =>
+            {
+                Quad(go);
+                ZALNORIA_MeshQuad quad = go.AddComponent<ZALNORIA_MeshQuad>();
+                quad._Axis = ZALNORIA_Enums.EWorldAxes.Z_MINUS;
+                quad._QuadSize = new Vector2(width, height);
+            }).transform;
         }
 
         // The treasure chest that drops a points bonus now and then.
@@ -441,14 +600,18 @@ namespace Host
         {
             MenuPage page = Page(index, "Standby", MenuState.Standby);
             GameObject go = page.gameObject;
-            // The aquarium area above the bottom row: a tap there opens the panel.
-            Btn(go, Buttons.MainPanel, 0, 0.5f, 28, 11);
+            // The button that opens the panel sits in the bottom row: the water stays free for the
+            // food the tutorial has the player drop from this page (FoodManager drops none where a
+            // tap hits the GUI).
+            Btn(go, Buttons.MainPanel, 7, -7);
             StandbyPage standby = go.AddComponent<StandbyPage>();
             standby.StandbyText = AddText(Child(go, "StandbyText", 0, 4.5f, -0.5f), "");
             standby.InventoryButton = Btn(go, Buttons.OpenInventory, -11, -7);
             standby.ExitButton = Quad(go, "Exit", 11, -7);
             standby.Logo = Quad(go, "Logo", 0, 7.5f);
             standby.GUIClock = Quad(go, "GUIClock", 11, 7.5f);
+            ClockFace(standby.GUIClock);
+            standby.GUIClock.SetActive(false);
             standby.WelcomeTexts1 = new string[] { "Welcome back!", "Nice to see you again!" };
             standby.WelcomeTexts2 = new string[] { "You have been away for so long! I missed you." };
             GameObject food = Btn(go, Buttons.Food, -7, -7);
@@ -512,14 +675,23 @@ namespace Host
             GameObject next = Child(go, "NextItemPopup", 0, -2, -0.5f);
             NextItemPopup nextItem = next.AddComponent<NextItemPopup>();
             nextItem.icon = IconSwitcher(next, "Icon", -5, 0, 7);
-            nextItem.InMinutes = Quad(next, "InMinutes", 0, 1);
-            nextItem.InHours = Quad(next, "InHours", 0, 1);
-            nextItem.InDays = Quad(next, "InDays", 0, 1);
+            nextItem.InMinutes = NextItemLabel(next, "InMinutes", "Next item in minutes");
+            nextItem.InHours = NextItemLabel(next, "InHours", "Next item in hours");
+            nextItem.InDays = NextItemLabel(next, "InDays", "Next item in days");
             GameObject bar = Quad(next, "ProgressBar", -2, -1);
             nextItem.ProgressBar = bar.AddComponent<BorderedGUI>();
             nextItem.ProgressBar.Wymiary = new Vector2(0.5f, 0.5f);
             panel.NextItemPopup = next;
             return page;
+        }
+
+        // A picture of the words that tell how long until the next item; its placeholder art is
+        // the words as text.
+        static GameObject NextItemLabel(GameObject popup, string name, string words)
+        {
+            GameObject label = Quad(popup, name, 0, 1);
+            AddText(Child(label, "Text", 0, 0, -0.1f), words);
+            return label;
         }
 
         static MenuPage InventoryPage(int index)
@@ -660,6 +832,7 @@ namespace Host
             CreditsPage credits = go.AddComponent<CreditsPage>();
             credits.SendEmail = Quad(go, "SendEmail", -4, -4);
             credits.Options = Quad(go, "Options", 4, -4);
+            CreditsScroll(go);
             return page;
         }
 
@@ -677,13 +850,15 @@ namespace Host
             MenuPage page = Page(index, "News", MenuState.News);
             GameObject go = page.gameObject;
             Btn(go, Buttons.MainPanel, -12, 7);
-            Buttons[] row = { Buttons.Options, Buttons.Help, Buttons.Credits, Buttons.SendEmail, Buttons.MoreGames };
+            Buttons[] row = { Buttons.Options, Buttons.Help, Buttons.Credits, Buttons.SendEmail, Buttons.MoreGames, Buttons.OnlineHelp };
             for (int i = 0; i < row.Length; i++)
             {
                 Btn(go, row[i], -8 + 4 * i, -7);
             }
             // The news board is a banner button too; its picture comes from the news server.
-            go.AddComponent<IDNews>()._Board = Btn(go, Buttons.News_Banner, 0, 1.5f, 20, 9).GetComponent<MeshRenderer>();
+            IDNews news = go.AddComponent<IDNews>();
+            news._Board = Btn(go, Buttons.News_Banner, 0, 1.5f, 20, 9).GetComponent<MeshRenderer>();
+            NewsServer(news);
             return page;
         }
 
@@ -704,6 +879,8 @@ namespace Host
             options._iCloudLabel = Quad(go, "iCloudLabel", 1, -2);
             options._MaxSize = new Vector2(4, 1);
             options._MaxCharacterSize = 0.3f;
+            Localized(go, "Title", 0, 7, "IQ_080", "Options");
+            LanguageCarousel(go);
             return page;
         }
 
@@ -749,11 +926,14 @@ namespace Host
             go.AddComponent<BoxCollider>().size = new Vector3(12, 2, 0.5f);
             GameObject bar = Quad(go, "Slider", 0, 0);
             GameObject knob = Quad(go, "Knob", -5, 0, -0.05f);
+            // Off the dialog layer: DialogManager's ray must find the dialog, which tests the knob.
+            knob.layer = 0;
             BoxCollider knobCollider = knob.AddComponent<BoxCollider>();
             knobCollider.size = new Vector3(2, 2, 0.5f);
             DialogBabyModeOnOf dialog = go.AddComponent<DialogBabyModeOnOf>();
             DialogFadeInOut fade = go.AddComponent<DialogFadeInOut>();
-            fade._Renderers = new MeshRenderer[] { bar.GetComponent<MeshRenderer>(), knob.GetComponent<MeshRenderer>() };
+            MeshRenderer label = Localized(go, "Label", 0, 1.5f, "IQ_081", "Slide to turn baby mode off").renderer as MeshRenderer;
+            fade._Renderers = new MeshRenderer[] { bar.GetComponent<MeshRenderer>(), knob.GetComponent<MeshRenderer>(), label };
             fade._Animation = AnimationCurve.Linear(0, 0, 1, 1);
             dialog._DialogInOut = fade;
             dialog._Buttons = new Collider[] { knobCollider };
@@ -783,6 +963,92 @@ namespace Host
                 animation.clip = clip;
                 animation.playAutomatically = true;
             });
+        }
+
+        // The localization manager, with a font and a texture page for each language (English
+        // keeps each text's own); the texts come from the tables under src/Resources.
+        static void BuildLocalization()
+        {
+            LocalizationManager localization = Root("LocalizationManager").AddComponent<LocalizationManager>();
+            System.Array languages = System.Enum.GetValues(typeof(LocalizationManager.ELanguageID));
+            localization._LanguagesData = new LocalizationManager.LanguageData[languages.Length];
+            for (int i = 0; i < languages.Length; i++)
+            {
+                LocalizationManager.LanguageData data = new LocalizationManager.LanguageData();
+                data._LanguageID = (LocalizationManager.ELanguageID)languages.GetValue(i);
+                data._Font = new Font(data._LanguageID.ToString());
+                data._TexturePage = new Texture2D[] { Tex() };
+                localization._LanguagesData[i] = data;
+            }
+        }
+
+        // A text typed in English in the scene, kept in the selected language by LocalizationTextMesh.
+        static TextMesh Localized(GameObject parent, string name, float x, float y, string id, string english)
+        {
+            TextMesh text = AddText(Child(parent, name, x, y, -0.1f), english);
+            LocalizationTextMesh localized = text.gameObject.AddComponent<LocalizationTextMesh>();
+            localized._TextMesh = text;
+            localized._TextID = id;
+            localized._MaxSize = new Vector3(10, 1.2f, 0);
+            localized._MaxCharacterSize = 0.3f;
+            return text;
+        }
+
+        // The tank's bubbling: a looped sound that Bubbles plays or stops as the option says.
+        static void BuildBubbles()
+        {
+            GameObject go = Root("Bubbles", 0, 3, 35);
+            AudioSource sound = go.AddComponent<AudioSource>();
+            sound.clip = new AudioClip();
+            sound.clip.length = 4;
+            sound.loop = true;
+            go.AddComponent<Bubbles>();
+        }
+
+        // The options page's language carousel: an icon per language in the enum's order, 4 units
+        // apart, under a caption drawn as an image in each language.
+        static void LanguageCarousel(GameObject page)
+        {
+            GameObject carousel = Child(page, "Languages", 0, -5.5f);
+            BoxCollider box = carousel.AddComponent<BoxCollider>();
+            box.size = new Vector3(24, 3, 0.5f);
+            LanguageSelector selector = carousel.AddComponent<LanguageSelector>();
+            System.Array languages = System.Enum.GetValues(typeof(LocalizationManager.ELanguageID));
+            selector._LanguageIcons = new LanguageSelector.LanguageIcon[languages.Length];
+            for (int i = 0; i < languages.Length; i++)
+            {
+                selector._LanguageIcons[i] = new LanguageSelector.LanguageIcon();
+                selector._LanguageIcons[i]._LanguageID = (LocalizationManager.ELanguageID)languages.GetValue(i);
+                selector._LanguageIcons[i]._Icon = Quad(carousel, "Icon " + languages.GetValue(i), 4 * i, 0).transform;
+            }
+            selector._ItemDistance = 4;
+            selector._GUICamera = guiCamera;
+            selector._DialogCollider = box;
+            selector._AnimAutoMove = AnimationCurve.Linear(0, 0, 1, 1);
+            Quad(page, "LanguageCaption", 0, -3.8f).AddComponent<LocalizationTexture>()._TextID = "IQ_082";
+        }
+
+        // The credits: a text that scrolls when dragged.
+        static void CreditsScroll(GameObject page)
+        {
+            GameObject scroll = Child(page, "Scroll", 0, 0.5f);
+            scroll.AddComponent<BoxCollider>().size = new Vector3(24, 10, 0.5f);
+            VerticalScroll credits = scroll.AddComponent<VerticalScroll>();
+            credits.MenuCamera = guiCamera;
+            credits.MaxY = 10;
+            credits.Scrolled = Quad(scroll, "Text", 0, 0);
+            AddText(Child(credits.Scrolled, "Lines", 0, 0, -0.1f), "Thanks for playing!");
+        }
+
+        // The news server is a setting pointing at this machine (AQUARIUM_NEWS, by default
+        // http://127.0.0.1:8080/); it serves the news version, the board's image and its link.
+        static void NewsServer(IDNews news)
+        {
+            string server = System.Environment.GetEnvironmentVariable("AQUARIUM_NEWS");
+            server = string.IsNullOrEmpty(server) ? "http://127.0.0.1:8080/" : server.TrimEnd('/') + "/";
+            news._AndroidNewsVersionAdress = server + "version.txt";
+            news._TextureAdressAndroid = server + "board.png";
+            news._AndroidLink = server + "link.txt";
         }
 
         // ----- small builders -----

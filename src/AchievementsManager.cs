@@ -46,7 +46,7 @@ public class AchievementsManager : TSingleton<AchievementsManager>
         if (TSingleton<AchievementsManager>.singleton == this)
         {
             Shop.EventItemBought            += new System.Action<Item_Shop>(EvItemBought);
-            MainLoop.EventNumPointsChanged  += new System.Action<int>(EvNumPointsChanged);
+            SaveGame.EventNumPointsChanged  += new System.Action<int>(EvNumPointsChanged);
             MainLoop.EventOnApplicationStart+= new System.Action(EvApplicationStart);
             MainLoop.EventOnApplicationResume+= new System.Action<eFishMood>(EvApplicationResume);
             FishAI.EventFishCatchedFood     += new System.Action<GameObject>(EvFishCatchedFood);
@@ -71,7 +71,7 @@ public class AchievementsManager : TSingleton<AchievementsManager>
         if (TSingleton<AchievementsManager>.singleton == this)
         {
             Shop.EventItemBought            -= new System.Action<Item_Shop>(EvItemBought);
-            MainLoop.EventNumPointsChanged  -= new System.Action<int>(EvNumPointsChanged);
+            SaveGame.EventNumPointsChanged  -= new System.Action<int>(EvNumPointsChanged);
             MainLoop.EventOnApplicationStart-= new System.Action(EvApplicationStart);
             MainLoop.EventOnApplicationResume-= new System.Action<eFishMood>(EvApplicationResume);
             FishAI.EventFishCatchedFood     -= new System.Action<GameObject>(EvFishCatchedFood);

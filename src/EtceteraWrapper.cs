@@ -47,6 +47,7 @@ public static class EtceteraWrapper {
 
     public static void AskForReview(string strTitle, string strMessage, string striTunesAppId, bool bIsAmazonAppStore)
     {
+        EtceteraAndroid.askForReviewNow(strTitle, strMessage, bIsAmazonAppStore);
     }
 
     public static void ShowActivityView(string strMessage, string strTitle = "")

@@ -94,7 +94,7 @@ public class FishAI : MonoBehaviour {
 		MainLoop.EventOnApplicationResume += EvOnApplicationResume;
 	}
 
-	void OnDestroyed()
+	void OnDestroy()
 	{
 		MainLoop.EventOnApplicationResume -= EvOnApplicationResume;
 
@@ -947,6 +947,8 @@ public class FishAI : MonoBehaviour {
 	{
 		_FishID = nFishID;
 		LoadPos();
+		// The skin may have read its saved colour in its Start, before this id was set.
+		BroadcastMessage("changeColor", SendMessageOptions.DontRequireReceiver);
 	}
 
 	void SavePos()

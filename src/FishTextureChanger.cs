@@ -91,8 +91,8 @@ public class FishTextureChanger : MonoBehaviour
 	
 	private void setTexture(Texture2D new_texture)
 	{
-		material1.SetTexture("_MainTex", new_texture);
-		material2.SetTexture("_MainTex", new_texture);
+		renderer.materials[0].SetTexture("_MainTex", new_texture);
+		renderer.materials[1].SetTexture("_MainTex", new_texture);
 	}
 	
 	

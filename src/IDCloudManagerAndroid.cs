@@ -27,7 +27,7 @@ public class IDCloudManagerAndroid : IDCloudManager
             IDGameCenterWrapper.EventPlayerAuthenticatedFailed += new Action(EvPlayerAuthenticatedFailed);
             IDGameCenterWrapper.EventLogOutCompleted += new Action(EvLoggedOut);
             IDCloudWrapperAndroid.EventLoadingCloudDataSuccess += new Action(EvCloudDataLoaded);
-            MainLoop.EventNumPointsChanged += new Action<int>(EvNumPointsChanged);
+            SaveGame.EventNumPointsChanged += new Action<int>(EvNumPointsChanged);
             Tutorial.EventEndTutorial += new Action(EvTutorialEnded);
         }
     }
@@ -56,7 +56,7 @@ public class IDCloudManagerAndroid : IDCloudManager
             IDGameCenterWrapper.EventPlayerAuthenticatedFailed -= new Action(EvPlayerAuthenticatedFailed);
             IDGameCenterWrapper.EventLogOutCompleted -= new Action(EvLoggedOut);
             IDCloudWrapperAndroid.EventLoadingCloudDataSuccess -= new Action(EvCloudDataLoaded);
-            MainLoop.EventNumPointsChanged -= new Action<int>(EvNumPointsChanged);
+            SaveGame.EventNumPointsChanged -= new Action<int>(EvNumPointsChanged);
             Tutorial.EventEndTutorial -= new Action(EvTutorialEnded);
         }
         base.OnDestroy();

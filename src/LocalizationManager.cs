@@ -49,6 +49,14 @@ public class LocalizationManager : TSingleton<LocalizationManager>
             LoadTable(ELanguageID.ENGLISH);
     }
 
+    // The saved language was loaded in Awake, before the scene's localized objects subscribed;
+    // they hear it once all of them are awake.
+    private void Start()
+    {
+        if (EventNewLanguageLoaded != null)
+            EventNewLanguageLoaded(m_eSelectedLanguage);
+    }
+
     /// <summary>
     /// A language without a table is refused and the current one stays.
     /// </summary>

@@ -185,10 +185,12 @@ public class NewItemsPopup : MonoBehaviour
                     icon2.IconID = i;
                 }
             }
+            item2.gameObject.SetActive(true);
+            icon2.gameObject.SetActive(true);
         }
         else
         {
-            // Hidden when there is no second item, and Show never re-activates them.
+            // Hidden when there is no second item.
             item2.gameObject.SetActive(false);
             icon2.gameObject.SetActive(false);
         }

@@ -175,6 +175,7 @@ public class SaveGame : MonoBehaviour
 
     public void AskForRating()
     {
+        EtceteraWrapper.AskForReview("iQuarium", "Do you like iQuarium? Please rate it!", "", false);
     }
 
     /// <summary>
@@ -252,6 +253,7 @@ public class SaveGame : MonoBehaviour
         int nPoints = 0;
 
                     nPoints = (int)(fPassedTimeInSeconds / (60 * GetTimeBasedOnMood()));
+        AddPoints(nPoints);
 
         return nPoints;
     }

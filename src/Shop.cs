@@ -212,9 +212,7 @@ public class Shop : MonoBehaviour {
 					prefab.BroadcastMessage ("SendItemID", shopItem.SaveID, SendMessageOptions.DontRequireReceiver);	
 					prefab.BroadcastMessage ("OnCreated", save_id, SendMessageOptions.DontRequireReceiver);	
 					
-					// Called like a plain method, so the coroutine body never runs and the delayed
-					// OnShopEventBuy is not sent.
-					RunNewItem( prefab, shopItem.SaveID );
+					StartCoroutine( RunNewItem( prefab, shopItem.SaveID ) );
 					OnLeave();
 					
 					prefab.SendMessage("PopUp", SendMessageOptions.DontRequireReceiver);

@@ -70,8 +70,8 @@ public class iQuariumPopulation : TSingleton<iQuariumPopulation>
         // Stops new fish once the default limit is reached; the per-device table is not checked
         // here.
         if ( m_nNumExtraFish >= _DefaultMaxNumExtraFish ) return;
-        // With one fish or none in the tank no offspring can be produced.
-        if ( m_vActiveFish.Count <= 1 ) return;               // nie chcemy miec jednej rybki w akwarium
+        // With no fish in the tank no offspring can be produced.
+        if ( m_vActiveFish.Count < 1 ) return;
 
         TimeSpan cPassedTime = GetPassedTimeSinceLastTime ( "TimeAteAphrodisiac" );
 
@@ -186,8 +186,9 @@ public class iQuariumPopulation : TSingleton<iQuariumPopulation>
     private void FishStart ( FishAI coFish )
     {
         m_vActiveFish.Add ( coFish );
-        // A fish receives its 1-based position in the list at the time it started.
-        coFish.Init ( m_vActiveFish.Count );
+        // A fish receives its 0-based position in the list at the time it started, the id its skin
+        // keys the saved colour on (0 the first fish).
+        coFish.Init ( m_vActiveFish.Count - 1 );
     }
 
     private void FishDestroyed ( FishAI coFish )

@@ -158,6 +158,13 @@ public static class PlayGameServices
         set { cloudFile = value; }
     }
 
+    // A new launch (Engine.Reset) starts signed out, as a new process does; what the player's
+    // account holds (achievements, scores, the cloud file) stays.
+    internal static void Reset()
+    {
+        signedIn = false;
+    }
+
     public static void authenticate()
     {
         SignIn();

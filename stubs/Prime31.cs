@@ -136,8 +136,8 @@ namespace Prime31
 }
 
 /// <summary>
-/// Etcetera for Android: toasts, the progress dialog, the share sheet and local notifications. Each
-/// prints one line saying what the device would show.
+/// Etcetera for Android: toasts, the progress dialog, the share sheet, local notifications and the
+/// review prompt. Each prints one line saying what the device would show.
 /// </summary>
 public static class EtceteraAndroid
 {
@@ -182,5 +182,13 @@ public static class EtceteraAndroid
     public static void cancelAllNotifications()
     {
         Engine.Print("Notifications cancelled");
+    }
+
+    /// <summary>
+    /// The store's review prompt, shown at once.
+    /// </summary>
+    public static void askForReviewNow(string title, string message, bool isAmazonAppStore = false)
+    {
+        Engine.Print("Review prompt: " + title + " - " + message);
     }
 }

@@ -242,6 +242,7 @@ namespace UnityEngine
             MonoBehaviour.ClearInvokes();
             Time.Reset();
             Application.Reset();
+            PlayGameServices.Reset();
             HasQuit = false;
             lock (s_Printed)
             {
