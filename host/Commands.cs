@@ -137,7 +137,8 @@ namespace Host
             return true;
         }
 
-        // Prints the page shown, the points, the texts on screen and the buttons with their points.
+        // Prints the page shown, the points (and the tutorial's stage while it runs), the texts on
+        // screen and the buttons with their points.
         public static void Show()
         {
             GameMenu menu = GameMenu.instance;
@@ -145,6 +146,10 @@ namespace Host
             {
                 Engine.Print("page: " + menu.AktywneMenu.name.TrimStart('-', ' ') + ", state " + menu.menu_state);
                 Engine.Print("points: " + SaveGame.Points);
+                if (Tutorial.instance != null && SaveGame.CurrentStage < 21)
+                {
+                    Engine.Print("tutorial stage: " + SaveGame.CurrentStage);
+                }
             }
             else
             {

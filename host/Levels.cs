@@ -219,7 +219,8 @@ namespace Host
 
         // The shop and its inventory: the fish and the four foods first (the population manager and
         // the food manager refer to them), then one or two items per category, each with a blank
-        // prefab registered under its Resources path.
+        // prefab registered under its Resources path. The tutorial's items open one a point, as
+        // each tutorial purchase pays one: the water at 0, the stone 1, the fish 2, the orange food 3.
         static Shop BuildShop()
         {
             GameObject go = Root("Shop");
@@ -227,14 +228,14 @@ namespace Host
             Shop shop = go.AddComponent<Shop>();
             shop.Inventory = new Item_Shop[]
             {
-                Item(go, 1, "Fish", eTypPrzedmiotu.Ryba, 0, FishPrefab()),
-                Item(go, 2, "Food_Orange", eTypPrzedmiotu.Jedzenie, 0, null),
+                Item(go, 1, "Fish", eTypPrzedmiotu.Ryba, 2, FishPrefab()),
+                Item(go, 2, "Food_Orange", eTypPrzedmiotu.Jedzenie, 3, null),
                 Item(go, 3, "Food_Blue", eTypPrzedmiotu.Jedzenie, 30, null),
                 Item(go, 4, "Food_Citron", eTypPrzedmiotu.Jedzenie, 100, null),
                 Item(go, 5, "Food_Aphrodisiac", eTypPrzedmiotu.Jedzenie, 500, null),
-                Item(go, 10, "Stone1", eTypPrzedmiotu.Kamien, 2, Movable("Stone1", -20, 6, 40, 6, false)),
+                Item(go, 10, "Stone1", eTypPrzedmiotu.Kamien, 1, Movable("Stone1", -20, 6, 40, 6, false, typeof(TutorialGravel))),
                 Item(go, 11, "Sand1", eTypPrzedmiotu.Piasek, 5, SandPrefab("Sand1", 0, 3, 35)),
-                Item(go, 20, "Plant1", eTypPrzedmiotu.Roslina, 2, Movable("Plant1", 15, 10, 45, 14, true)),
+                Item(go, 20, "Plant1", eTypPrzedmiotu.Roslina, 2, Movable("Plant1", 15, 10, 45, 14, true, typeof(TutorialPlant))),
                 Item(go, 21, "Plant2", eTypPrzedmiotu.Roslina, 50, Movable("Plant2", -10, 10, 50, 14, true)),
                 Item(go, 30, "Driftwood1", eTypPrzedmiotu.Driftwood, 10, Movable("Driftwood1", 25, 6, 40, 6, false)),
                 Item(go, 40, "Backdrop1", eTypPrzedmiotu.Tlo, 20, Decor("Backdrop1", 0, 22, 63)),
@@ -242,7 +243,7 @@ namespace Host
                 Item(go, 60, "Wreck1", eTypPrzedmiotu.Ornament, 1000, Decor("Wreck1", -25, 6, 45, true)),
                 Item(go, 41, "Backdrop2", eTypPrzedmiotu.Tlo, 300, Decor("Backdrop2", 0, 22, 63)),
                 // The water: owning it (save id 80) brings the finger (Shop.Palec); it is never sold.
-                Item(go, 80, "Aquarium", eTypPrzedmiotu.Akwarium, 0, Decor("Aquarium", 0, 22, 35)),
+                Item(go, 80, "Aquarium", eTypPrzedmiotu.Akwarium, 0, AquariumPrefab()),
             };
             System.Array.Find(shop.Inventory, item => item.SaveID == 80).isUnselectable = true;
             shop.ThemesIcons = Texs(4);
@@ -291,13 +292,38 @@ namespace Host
             });
         }
 
+        // The water, the tutorial's first purchase (TutorialAkwarium).
+        static GameObject AquariumPrefab()
+        {
+            return Prefab("Aquarium", go =>
+            {
+                go.transform.position = new Vector3(0, 22, 35);
+                Quad(go);
+                TutorialScript(go, typeof(TutorialAkwarium));
+            });
+        }
+
+        // A tutorial item's script, and the clip TutorialAkwarium and TutorialPlant play when bought.
+        static void TutorialScript(GameObject go, System.Type tutorial)
+        {
+            if (tutorial != null)
+            {
+                Animation animation = go.AddComponent<Animation>();
+                animation.playAutomatically = false;
+                animation.clip = Clip(animation, "WodaWlana", 2.0f, "OnWodaWlana");
+                go.AddComponent(tutorial);
+            }
+        }
+
         // A decoration the Move button lets the player drag (its collider on the layer the finger
         // tests, Item_Movable); a plant also pops up when it arrives and grows with the points
-        // earned since it was bought.
-        static GameObject Movable(string name, float x, float y, float z, float height, bool plant)
+        // earned since it was bought. The tutorial's stone and plant carry the script that marks
+        // their stage done.
+        static GameObject Movable(string name, float x, float y, float z, float height, bool plant, System.Type tutorial = null)
         {
             return Prefab(name, go =>
             {
+                TutorialScript(go, tutorial);
                 go.transform.position = new Vector3(x, y, z);
                 go.layer = MovableLayer;
                 Quad(go);
@@ -428,6 +454,7 @@ namespace Host
                 fish.RandSkrecania = Rand(1, 4, 0.5f, 1.5f, 0.02f, 0.1f);
                 fish.RandPoziomu = Rand(2, 5, 0.2f, 1.0f, 0.01f, 0.05f);
                 go.AddComponent<WpadanieRyby>();
+                go.AddComponent<TutorialRyba>();
                 Item_Growable growth = go.AddComponent<Item_Growable>();
                 growth.IleRazyUrosnie = 2;
                 growth.RosnijOsX = growth.RosnijOsY = growth.RosnijOsZ = true;

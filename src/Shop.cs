@@ -208,10 +208,10 @@ public class Shop : MonoBehaviour {
 					m_vVisibleItems.Add( prefab );
 					
 					prefab.BroadcastMessage ("StartWpadania", SendMessageOptions.DontRequireReceiver);
-					prefab.BroadcastMessage ("OnShopEventBuy", SendMessageOptions.DontRequireReceiver);	
 					prefab.BroadcastMessage ("SendItemID", shopItem.SaveID, SendMessageOptions.DontRequireReceiver);	
 					prefab.BroadcastMessage ("OnCreated", save_id, SendMessageOptions.DontRequireReceiver);	
 					
+					// RunNewItem tells the item once, 0.1 s later, that it was bought (OnShopEventBuy).
 					StartCoroutine( RunNewItem( prefab, shopItem.SaveID ) );
 					OnLeave();
 					

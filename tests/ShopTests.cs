@@ -264,7 +264,7 @@ public class ShopTests
         game.Play(Row(0), "wait 1");
         Assert.Equal(0, SaveGame.GUIClock);
 
-        // The shop sends OnShopEventBuy again 0.1 s after the purchase (Shop.RunNewItem).
+        // The shop sends OnShopEventBuy 0.1 s after the purchase (Shop.RunNewItem).
         Shop.instance.BuyItem(50);
         SaveGame.GUIClock = 0;
         game.Play("wait 0.2");
