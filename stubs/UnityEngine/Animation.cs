@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         Default = 0,
         Once = 1,
-        Clamp = 1,
         Loop = 2,
         PingPong = 4,
         ClampForever = 8
@@ -41,7 +40,6 @@ namespace UnityEngine
     public class AnimationClip : Object
     {
         private float m_Length;
-        private float m_FrameRate = 60.0f;
         private WrapMode m_WrapMode = WrapMode.Default;
         // Kept in time order (events at the same time in the order they were added).
         private List<AnimationEvent> m_Events = new List<AnimationEvent>();
@@ -67,32 +65,10 @@ namespace UnityEngine
             set { m_Length = value < 0f ? 0f : value; }
         }
 
-        public float frameRate
-        {
-            get { return m_FrameRate; }
-            set { m_FrameRate = value; }
-        }
-
         public WrapMode wrapMode
         {
             get { return m_WrapMode; }
             set { m_WrapMode = value; }
-        }
-
-        public AnimationEvent[] events
-        {
-            get { return m_Events.ToArray(); }
-            set
-            {
-                m_Events = new List<AnimationEvent>();
-                if (value != null)
-                {
-                    foreach (AnimationEvent animationEvent in value)
-                    {
-                        AddEvent(animationEvent);
-                    }
-                }
-            }
         }
 
         public void AddEvent(AnimationEvent evt)
@@ -160,11 +136,6 @@ namespace UnityEngine
         public AnimationClip clip
         {
             get { return m_Clip; }
-        }
-
-        public float length
-        {
-            get { return m_Clip.length; }
         }
 
         public float time
@@ -339,24 +310,6 @@ namespace UnityEngine
             }
         }
 
-        public void RemoveClip(AnimationClip clip)
-        {
-            for (int i = m_States.Count - 1; i >= 0; i--)
-            {
-                if (m_States[i].clip == clip)
-                {
-                    m_States[i].Halt();
-                    m_States.RemoveAt(i);
-                }
-            }
-        }
-
-        public AnimationClip GetClip(string name)
-        {
-            AnimationState state = Find(name);
-            return state != null ? state.clip : null;
-        }
-
         // Plays the default clip; false when there is none.
         public bool Play()
         {
@@ -454,14 +407,6 @@ namespace UnityEngine
             if (state != null)
             {
                 state.Halt();
-            }
-        }
-
-        public void Rewind()
-        {
-            foreach (AnimationState state in m_States)
-            {
-                state.Rewind();
             }
         }
 

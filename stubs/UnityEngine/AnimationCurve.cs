@@ -11,14 +11,6 @@ namespace UnityEngine
         private float m_InTangent;
         private float m_OutTangent;
 
-        public Keyframe(float time, float value)
-        {
-            m_Time = time;
-            m_Value = value;
-            m_InTangent = 0f;
-            m_OutTangent = 0f;
-        }
-
         public Keyframe(float time, float value, float inTangent, float outTangent)
         {
             m_Time = time;
@@ -40,11 +32,6 @@ namespace UnityEngine
         public AnimationCurve(params Keyframe[] keys)
         {
             this.keys = keys;
-        }
-
-        public AnimationCurve()
-        {
-            m_Keys = new Keyframe[0];
         }
 
         // A copy of the keys, sorted by time (setting sorts a copy too).
@@ -72,16 +59,6 @@ namespace UnityEngine
                 }
                 m_Keys = sorted;
             }
-        }
-
-        public int length
-        {
-            get { return m_Keys.Length; }
-        }
-
-        public Keyframe this[int index]
-        {
-            get { return m_Keys[index]; }
         }
 
         public float Evaluate(float time)
@@ -132,13 +109,6 @@ namespace UnityEngine
             return new AnimationCurve(
                 new Keyframe(timeStart, valueStart, 0f, tangent),
                 new Keyframe(timeEnd, valueEnd, tangent, 0f));
-        }
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            return new AnimationCurve(
-                new Keyframe(timeStart, valueStart, 0f, 0f),
-                new Keyframe(timeEnd, valueEnd, 0f, 0f));
         }
     }
 }

@@ -7,10 +7,6 @@ namespace UnityEngine
 {
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
         IPhonePlayer = 8,
         Android = 11
     }
@@ -18,25 +14,11 @@ namespace UnityEngine
     public enum NetworkReachability
     {
         NotReachable = 0,
-        ReachableViaCarrierDataNetwork = 1,
         ReachableViaLocalAreaNetwork = 2
     }
 
     public static class Application
     {
-        internal static int s_LoadedLevel;
-        internal static string s_LoadedLevelName = "";
-
-        public static int loadedLevel
-        {
-            get { return s_LoadedLevel; }
-        }
-
-        public static string loadedLevelName
-        {
-            get { return s_LoadedLevelName; }
-        }
-
         // The level is built at the end of the current frame.
         public static void LoadLevel(int index)
         {
@@ -107,8 +89,6 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            s_LoadedLevel = 0;
-            s_LoadedLevelName = "";
             internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             targetFrameRate = -1;
         }

@@ -19,12 +19,6 @@ namespace UnityEngine
             set { m_Samples = (int)System.Math.Round(value * m_Frequency); }
         }
 
-        public int samples
-        {
-            get { return m_Samples; }
-            set { m_Samples = value < 0 ? 0 : value; }
-        }
-
         public int frequency
         {
             get { return m_Frequency; }
@@ -39,11 +33,9 @@ namespace UnityEngine
         private bool m_Paused;
         private bool m_Loop;
         private float m_Pitch = 1.0f;
-        private float m_Volume = 1.0f;
-        private bool m_Mute;
         private float m_Time;
         private bool m_PlayOnAwake = true;
-        // Set by the first frame or by any Play/Stop/Pause: playOnAwake applies only before that.
+        // Set by the first frame or by any Play/Stop: playOnAwake applies only before that.
         private bool m_Started;
 
         public AudioClip clip
@@ -67,24 +59,6 @@ namespace UnityEngine
         {
             get { return m_Pitch; }
             set { m_Pitch = value; }
-        }
-
-        public float volume
-        {
-            get { return m_Volume; }
-            set { m_Volume = Mathf.Clamp01(value); }
-        }
-
-        public bool mute
-        {
-            get { return m_Mute; }
-            set { m_Mute = value; }
-        }
-
-        public bool playOnAwake
-        {
-            get { return m_PlayOnAwake; }
-            set { m_PlayOnAwake = value; }
         }
 
         // Seconds into the clip.
@@ -129,16 +103,6 @@ namespace UnityEngine
             m_Playing = false;
             m_Paused = false;
             m_Time = 0f;
-        }
-
-        public void Pause()
-        {
-            m_Started = true;
-            if (m_Playing)
-            {
-                m_Playing = false;
-                m_Paused = true;
-            }
         }
 
         // Once per frame: playOnAwake starts the clip on the first frame (unless a script already

@@ -1,7 +1,6 @@
 // Stand-in for Unity's Camera: real projection maths for orthographic and perspective cameras
 // (the camera looks down its transform's +z, screen origin bottom-left, pixels of the screen or
 // of its target texture); Render draws nothing.
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -13,7 +12,6 @@ namespace UnityEngine
         private float m_NearClipPlane = 0.3f;
         private float m_FarClipPlane = 1000.0f;
         private float m_Depth;
-        private int m_CullingMask = -1;
         private Color m_BackgroundColor = new Color(0.192f, 0.302f, 0.475f, 0.02f);
         private Rect m_Rect = new Rect(0.0f, 0.0f, 1.0f, 1.0f);
         private RenderTexture m_TargetTexture;
@@ -35,24 +33,6 @@ namespace UnityEngine
                     }
                 }
                 return null;
-            }
-        }
-
-        // Every enabled camera in the scene.
-        public static Camera[] allCameras
-        {
-            get
-            {
-                List<Camera> cameras = new List<Camera>();
-                foreach (Object found in Object.FindObjectsOfType(typeof(Camera)))
-                {
-                    Camera camera = found as Camera;
-                    if (camera != null && camera.enabled)
-                    {
-                        cameras.Add(camera);
-                    }
-                }
-                return cameras.ToArray();
             }
         }
 
@@ -107,13 +87,6 @@ namespace UnityEngine
             }
         }
 
-        // The part of the screen the camera draws into, from 0 to 1.
-        public Rect rect
-        {
-            get { return m_Rect; }
-            set { m_Rect = value; }
-        }
-
         // The part of the screen (or target texture) the camera draws into, in pixels.
         public Rect pixelRect
         {
@@ -148,12 +121,6 @@ namespace UnityEngine
         {
             get { return m_Depth; }
             set { m_Depth = value; }
-        }
-
-        public int cullingMask
-        {
-            get { return m_CullingMask; }
-            set { m_CullingMask = value; }
         }
 
         public Color backgroundColor

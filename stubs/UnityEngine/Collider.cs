@@ -6,49 +6,11 @@ namespace UnityEngine
     public class Collider : Component
     {
         private bool m_Enabled = true;
-        private bool m_IsTrigger;
 
         public bool enabled
         {
             get { return m_Enabled; }
             set { m_Enabled = value; }
-        }
-
-        public bool isTrigger
-        {
-            get { return m_IsTrigger; }
-            set { m_IsTrigger = value; }
-        }
-
-        // The world-space box around the collider.
-        public Bounds bounds
-        {
-            get
-            {
-                Vector3 center;
-                Vector3 size;
-                if (!GetLocalBox(out center, out size))
-                {
-                    return new Bounds(transform.position, Vector3.zero);
-                }
-                Matrix4x4 localToWorld = transform.localToWorldMatrix;
-                Vector3 half = size * 0.5f;
-                Vector3 min = new Vector3(float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity);
-                Vector3 max = new Vector3(float.NegativeInfinity, float.NegativeInfinity, float.NegativeInfinity);
-                for (int corner = 0; corner < 8; corner++)
-                {
-                    Vector3 local = new Vector3(
-                        center.x + ((corner & 1) != 0 ? half.x : -half.x),
-                        center.y + ((corner & 2) != 0 ? half.y : -half.y),
-                        center.z + ((corner & 4) != 0 ? half.z : -half.z));
-                    Vector3 world = localToWorld.MultiplyPoint3x4(local);
-                    min = Vector3.Min(min, world);
-                    max = Vector3.Max(max, world);
-                }
-                Bounds result = new Bounds(Vector3.zero, Vector3.zero);
-                result.SetMinMax(min, max);
-                return result;
-            }
         }
 
         // Casts the ray against this collider alone (layers do not matter); a ray that starts
@@ -214,13 +176,6 @@ namespace UnityEngine
     {
         private Vector3 m_Center = Vector3.zero;
         private Vector3 m_Size = Vector3.one;
-
-        // The box's centre in the object's local space.
-        public Vector3 center
-        {
-            get { return m_Center; }
-            set { m_Center = value; }
-        }
 
         // The box's size in the object's local space.
         public Vector3 size

@@ -26,12 +26,6 @@ namespace UnityEngine
             get { return (object)m_GameObject != null ? m_GameObject.transform : null; }
         }
 
-        public string tag
-        {
-            get { return m_GameObject.tag; }
-            set { m_GameObject.tag = value; }
-        }
-
         internal override string GetName()
         {
             return (object)m_GameObject != null ? m_GameObject.name : base.GetName();
@@ -76,16 +70,6 @@ namespace UnityEngine
             return m_GameObject.GetComponent(type);
         }
 
-        public Component GetComponent(string type)
-        {
-            return m_GameObject.GetComponent(type);
-        }
-
-        public T[] GetComponents<T>() where T : Component
-        {
-            return m_GameObject.GetComponents<T>();
-        }
-
         public T GetComponentInChildren<T>() where T : Component
         {
             return m_GameObject.GetComponentInChildren<T>();
@@ -94,11 +78,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>() where T : Component
         {
             return m_GameObject.GetComponentsInChildren<T>(false);
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component
-        {
-            return m_GameObject.GetComponentsInChildren<T>(includeInactive);
         }
 
         public Animation animation
@@ -146,24 +125,9 @@ namespace UnityEngine
             m_GameObject.SendMessage(methodName, value, options);
         }
 
-        public void BroadcastMessage(string methodName)
-        {
-            m_GameObject.BroadcastMessage(methodName);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter)
-        {
-            m_GameObject.BroadcastMessage(methodName, parameter);
-        }
-
         public void BroadcastMessage(string methodName, SendMessageOptions options)
         {
             m_GameObject.BroadcastMessage(methodName, options);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            m_GameObject.BroadcastMessage(methodName, parameter, options);
         }
     }
 }

@@ -19,19 +19,9 @@ namespace UnityEngine
             Engine.Print("Warning: " + Text(message));
         }
 
-        public static void LogWarning(object message, Object context)
-        {
-            LogWarning(message);
-        }
-
         public static void LogError(object message)
         {
             Engine.Print("Error: " + Text(message));
-        }
-
-        public static void LogError(object message, Object context)
-        {
-            LogError(message);
         }
 
         public static void DrawRay(Vector3 start, Vector3 dir, Color color)

@@ -40,13 +40,6 @@ namespace UnityEngine
 
         // ---- Host side ----
 
-        // Where every printed line is written (default Console.Out).
-        public static TextWriter Out
-        {
-            get { return s_Out; }
-            set { s_Out = value; }
-        }
-
         // Every line printed so far.
         public static List<string> Printed
         {
@@ -572,8 +565,6 @@ namespace UnityEngine
                 }
             }
             KeyValuePair<string, Action> level = s_Levels[index];
-            Application.s_LoadedLevel = index;
-            Application.s_LoadedLevelName = level.Key;
             Time.LevelLoaded();
             try
             {

@@ -33,14 +33,6 @@ namespace UnityEngine
             Engine.sceneObjects.Add(this);
         }
 
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type type in components)
-            {
-                AddComponent(type);
-            }
-        }
-
         public Transform transform
         {
             get { return m_Transform; }
@@ -169,19 +161,6 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponents<T>() where T : Component
-        {
-            List<T> found = new List<T>();
-            foreach (Component c in m_Components)
-            {
-                if (c is T)
-                {
-                    found.Add((T)c);
-                }
-            }
-            return found.ToArray();
-        }
-
         // Depth first over this object and its children, active ones only.
         public T GetComponentInChildren<T>() where T : Component
         {
@@ -220,21 +199,6 @@ namespace UnityEngine
             }
         }
 
-        public Animation animation
-        {
-            get { return GetComponent<Animation>(); }
-        }
-
-        public AudioSource audio
-        {
-            get { return GetComponent<AudioSource>(); }
-        }
-
-        public Camera camera
-        {
-            get { return GetComponent<Camera>(); }
-        }
-
         public Collider collider
         {
             get { return GetComponent<Collider>(); }
@@ -265,16 +229,6 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             Message(methodName, true, value, options, false);
-        }
-
-        public void BroadcastMessage(string methodName)
-        {
-            Message(methodName, false, null, SendMessageOptions.RequireReceiver, true);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter)
-        {
-            Message(methodName, true, parameter, SendMessageOptions.RequireReceiver, true);
         }
 
         public void BroadcastMessage(string methodName, SendMessageOptions options)

@@ -17,13 +17,8 @@ namespace UnityEngine
     // Unity's key codes for the keys src/ reads and the keys the host can press.
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Return = 13,
         Escape = 27,
-        Space = 32,
-        LeftControl = 306,
-        Menu = 319
+        LeftControl = 306
     }
 
     public struct Touch

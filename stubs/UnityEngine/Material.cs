@@ -1,5 +1,5 @@
 // Stand-in for Unity's Material and Shader: materials keep their named colours, floats, textures
-// and texture offsets/scales; shaders are names, and the global shader values are kept in
+// and texture offsets; shaders are names, and the global shader values are kept in
 // dictionaries. Nothing is drawn.
 using System.Collections.Generic;
 
@@ -71,12 +71,6 @@ namespace UnityEngine
             set { SetTextureOffset("_MainTex", value); }
         }
 
-        public Vector2 mainTextureScale
-        {
-            get { return GetTextureScale("_MainTex"); }
-            set { SetTextureScale("_MainTex", value); }
-        }
-
         // True for _Color and _MainTex and for every property set since.
         public bool HasProperty(string propertyName)
         {
@@ -94,12 +88,6 @@ namespace UnityEngine
         public void SetColor(string propertyName, Color color)
         {
             m_Colors[propertyName] = color;
-        }
-
-        public float GetFloat(string propertyName)
-        {
-            float value;
-            return m_Floats.TryGetValue(propertyName, out value) ? value : 0f;
         }
 
         public void SetFloat(string propertyName, float value)
@@ -128,21 +116,6 @@ namespace UnityEngine
         public void SetTextureOffset(string propertyName, Vector2 offset)
         {
             m_Offsets[propertyName] = offset;
-            if (!m_Textures.ContainsKey(propertyName))
-            {
-                m_Textures[propertyName] = null;
-            }
-        }
-
-        public Vector2 GetTextureScale(string propertyName)
-        {
-            Vector2 value;
-            return m_Scales.TryGetValue(propertyName, out value) ? value : new Vector2(1f, 1f);
-        }
-
-        public void SetTextureScale(string propertyName, Vector2 scale)
-        {
-            m_Scales[propertyName] = scale;
             if (!m_Textures.ContainsKey(propertyName))
             {
                 m_Textures[propertyName] = null;
@@ -181,20 +154,6 @@ namespace UnityEngine
         public static void SetGlobalFloat(string propertyName, float value)
         {
             s_GlobalFloats[propertyName] = value;
-        }
-
-        // Reads back what SetGlobalColor kept (clear when never set).
-        public static Color GetGlobalColor(string propertyName)
-        {
-            Color value;
-            return s_GlobalColors.TryGetValue(propertyName, out value) ? value : new Color(0f, 0f, 0f, 0f);
-        }
-
-        // Reads back what SetGlobalFloat kept (0 when never set).
-        public static float GetGlobalFloat(string propertyName)
-        {
-            float value;
-            return s_GlobalFloats.TryGetValue(propertyName, out value) ? value : 0f;
         }
     }
 }

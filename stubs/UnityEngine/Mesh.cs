@@ -133,15 +133,6 @@ namespace UnityEngine
             RecalculateBounds();
         }
 
-        public int[] GetTriangles(int submesh)
-        {
-            if (submesh < 0 || submesh >= m_SubMeshes.Count)
-            {
-                return new int[0];
-            }
-            return (int[])m_SubMeshes[submesh].Clone();
-        }
-
         // The box around the vertices, in the mesh's own space.
         public Bounds bounds
         {

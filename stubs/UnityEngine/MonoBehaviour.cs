@@ -2,7 +2,6 @@
 // the game's scripts): enabled with OnEnable/OnDisable, Invoke timers, coroutines and print.
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -78,40 +77,6 @@ namespace UnityEngine
             s_Invokes.Add(pending);
         }
 
-        public void CancelInvoke()
-        {
-            CancelInvoke(null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            foreach (PendingInvoke pending in s_Invokes.ToArray())
-            {
-                if (ReferenceEquals(pending.owner, this) && (methodName == null || pending.methodName == methodName))
-                {
-                    pending.cancelled = true;
-                    s_Invokes.Remove(pending);
-                }
-            }
-        }
-
-        public bool IsInvoking()
-        {
-            return IsInvoking(null);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            foreach (PendingInvoke pending in s_Invokes)
-            {
-                if (ReferenceEquals(pending.owner, this) && (methodName == null || pending.methodName == methodName))
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
         // The frame's Invoke pass: due methods are called, whether the script is enabled or not,
         // until it is destroyed.
         internal static void RunInvokes()
@@ -161,30 +126,6 @@ namespace UnityEngine
             return StartCoroutine(routine, null);
         }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            return StartCoroutine(methodName, null, false);
-        }
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            return StartCoroutine(methodName, value, true);
-        }
-
-        private Coroutine StartCoroutine(string methodName, object value, bool hasValue)
-        {
-            foreach (MethodInfo method in Engine.MethodsNamed(GetType(), methodName))
-            {
-                if (typeof(IEnumerator).IsAssignableFrom(method.ReturnType) && method.GetParameters().Length == (hasValue ? 1 : 0))
-                {
-                    IEnumerator routine = (IEnumerator)Engine.Invoke(this, method, hasValue ? new object[] { value } : null);
-                    return routine == null ? null : StartCoroutine(routine, methodName);
-                }
-            }
-            Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-            return null;
-        }
-
         private Coroutine StartCoroutine(IEnumerator routine, string methodName)
         {
             if (!gameObject.activeInHierarchy)
@@ -193,12 +134,6 @@ namespace UnityEngine
                 return null;
             }
             return Coroutine.Start(this, routine, methodName);
-        }
-
-        // Stops the coroutines started by this name.
-        public void StopCoroutine(string methodName)
-        {
-            Coroutine.StopAll(this, methodName);
         }
 
         public void StopAllCoroutines()

@@ -33,11 +33,6 @@ namespace UnityEngine
             m_Name = value ?? "";
         }
 
-        public int GetInstanceID()
-        {
-            return m_InstanceId;
-        }
-
         // False once destroyed; components also die with their GameObject.
         internal virtual bool IsAlive
         {
@@ -83,14 +78,6 @@ namespace UnityEngine
             if ((object)obj != null)
             {
                 Engine.QueueDestroy(obj, t);
-            }
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            if ((object)obj != null)
-            {
-                Engine.DestroyNow(obj);
             }
         }
 

@@ -38,24 +38,6 @@ namespace UnityEngine
             set { m_MinEnergy = value; }
         }
 
-        public float maxEnergy
-        {
-            get { return m_MaxEnergy; }
-            set { m_MaxEnergy = value; }
-        }
-
-        public float minEmission
-        {
-            get { return m_MinEmission; }
-            set { m_MinEmission = value; }
-        }
-
-        public float maxEmission
-        {
-            get { return m_MaxEmission; }
-            set { m_MaxEmission = value; }
-        }
-
         public int particleCount
         {
             get
@@ -82,13 +64,6 @@ namespace UnityEngine
                 m_BatchCounts.Add(count);
                 m_BatchAges.Add(0f);
             }
-        }
-
-        public void ClearParticles()
-        {
-            m_BatchCounts.Clear();
-            m_BatchAges.Clear();
-            m_Owed = 0f;
         }
 
         // Once per frame: particles age and die after maxEnergy seconds; `emit` adds new ones.

@@ -27,12 +27,6 @@ namespace UnityEngine
             set { m_Point = value; }
         }
 
-        public Vector3 normal
-        {
-            get { return m_Normal; }
-            set { m_Normal = value; }
-        }
-
         public float distance
         {
             get { return m_Distance; }
@@ -43,11 +37,6 @@ namespace UnityEngine
         public Vector2 textureCoord
         {
             get { return m_TextureCoord; }
-        }
-
-        public Collider collider
-        {
-            get { return m_Collider; }
         }
 
         public Transform transform

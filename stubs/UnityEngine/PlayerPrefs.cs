@@ -127,24 +127,6 @@ namespace UnityEngine
             }
         }
 
-        public static void DeleteAll()
-        {
-            lock (gate)
-            {
-                Store().Clear();
-                Write();
-            }
-        }
-
-        public static void Save()
-        {
-            lock (gate)
-            {
-                Store();
-                Write();
-            }
-        }
-
         private static void Set(string key, Entry entry)
         {
             if (key == null)

@@ -186,12 +186,6 @@ namespace UnityEngine
     {
         private Mesh m_SharedMesh;
 
-        public Mesh sharedMesh
-        {
-            get { return m_SharedMesh; }
-            set { m_SharedMesh = value; }
-        }
-
         // The skinned mesh's bounds (no bones move here).
         internal override bool LocalBox(out Vector3 min, out Vector3 max)
         {

@@ -4,18 +4,11 @@ namespace UnityEngine
 {
     public enum ScreenOrientation
     {
-        Unknown = 0,
-        Portrait = 1,
-        PortraitUpsideDown = 2,
-        LandscapeLeft = 3,
-        LandscapeRight = 4,
-        AutoRotation = 5,
-        Landscape = 3
+        LandscapeLeft = 3
     }
 
     public enum iPhoneGeneration
     {
-        Unknown = 0
     }
 
     public sealed class SleepTimeout

@@ -1,4 +1,4 @@
-// Stand-in for Unity's TextMesh, Font, TextAnchor and TextAlignment: the text and its settings are
+// Stand-in for Unity's TextMesh, Font and TextAnchor: the text and its settings are
 // kept, nothing is drawn. The renderer's bounds of a text come from a monospace estimate (see
 // TextMesh.LocalBox), so fitting code that reads renderer.bounds.size reacts to the text's length,
 // line count and characterSize.
@@ -17,31 +17,11 @@ namespace UnityEngine
         LowerRight = 8
     }
 
-    public enum TextAlignment
-    {
-        Left = 0,
-        Center = 1,
-        Right = 2
-    }
-
     public class Font : Object
     {
-        private Material m_Material;
-
-        public Font()
-        {
-            name = "";
-        }
-
         public Font(string name)
         {
             this.name = name;
-        }
-
-        public Material material
-        {
-            get { return m_Material; }
-            set { m_Material = value; }
         }
     }
 
@@ -55,11 +35,9 @@ namespace UnityEngine
 
         private string m_Text = "";
         private TextAnchor m_Anchor = TextAnchor.UpperLeft;
-        private TextAlignment m_Alignment = TextAlignment.Left;
         private float m_CharacterSize = 1.0f;
         private int m_FontSize;
         private Font m_Font;
-        private Color m_Color = Color.white;
         private float m_LineSpacing = 1.0f;
         private float m_OffsetZ;
         private float m_TabSize = 4.0f;
@@ -76,53 +54,16 @@ namespace UnityEngine
             set { m_Anchor = value; }
         }
 
-        public TextAlignment alignment
-        {
-            get { return m_Alignment; }
-            set { m_Alignment = value; }
-        }
-
         public float characterSize
         {
             get { return m_CharacterSize; }
             set { m_CharacterSize = value; }
         }
 
-        // 0 means the font's own size.
-        public int fontSize
-        {
-            get { return m_FontSize; }
-            set { m_FontSize = value; }
-        }
-
         public Font font
         {
             get { return m_Font; }
             set { m_Font = value; }
-        }
-
-        public Color color
-        {
-            get { return m_Color; }
-            set { m_Color = value; }
-        }
-
-        public float lineSpacing
-        {
-            get { return m_LineSpacing; }
-            set { m_LineSpacing = value; }
-        }
-
-        public float offsetZ
-        {
-            get { return m_OffsetZ; }
-            set { m_OffsetZ = value; }
-        }
-
-        public float tabSize
-        {
-            get { return m_TabSize; }
-            set { m_TabSize = value; }
         }
 
         // The text box in the object's own space (the transform adds position, rotation and

@@ -16,8 +16,6 @@ namespace UnityEngine
 
     public enum RenderTextureFormat
     {
-        ARGB32 = 0,
-        Depth = 1,
         Default = 7
     }
 
@@ -98,11 +96,6 @@ namespace UnityEngine
             }
         }
 
-        public TextureFormat format
-        {
-            get { return m_Format; }
-        }
-
         // Object.Instantiate of a texture: a copy with its own pixels.
         internal override Object CloneAsset()
         {
@@ -116,18 +109,6 @@ namespace UnityEngine
             return m_Pixels;
         }
 
-        // Coordinates outside the texture repeat (Unity's default wrap mode).
-        public Color GetPixel(int x, int y)
-        {
-            if (m_Width == 0 || m_Height == 0)
-            {
-                return new Color(0f, 0f, 0f, 0f);
-            }
-            x = ((x % m_Width) + m_Width) % m_Width;
-            y = ((y % m_Height) + m_Height) % m_Height;
-            return m_Pixels[y * m_Width + x];
-        }
-
         // A pixel outside the texture is ignored.
         public void SetPixel(int x, int y, Color color)
         {
@@ -138,37 +119,9 @@ namespace UnityEngine
             m_Pixels[y * m_Width + x] = Stored(color);
         }
 
-        public Color[] GetPixels()
-        {
-            Color[] result = new Color[m_Pixels.Length];
-            for (int i = 0; i < m_Pixels.Length; i++)
-            {
-                result[i] = m_Pixels[i];
-            }
-            return result;
-        }
-
-        public void SetPixels(Color[] colors)
-        {
-            CheckLength(colors == null ? -1 : colors.Length);
-            for (int i = 0; i < m_Pixels.Length; i++)
-            {
-                m_Pixels[i] = Stored(colors[i]);
-            }
-        }
-
         public Color32[] GetPixels32()
         {
             return (Color32[])m_Pixels.Clone();
-        }
-
-        public void SetPixels32(Color32[] colors)
-        {
-            CheckLength(colors == null ? -1 : colors.Length);
-            for (int i = 0; i < m_Pixels.Length; i++)
-            {
-                m_Pixels[i] = Stored(colors[i]);
-            }
         }
 
         // Uploads to the graphics card in Unity; the pixels here are already current.
@@ -277,14 +230,6 @@ namespace UnityEngine
             return true;
         }
 
-        private void CheckLength(int length)
-        {
-            if (length < m_Pixels.Length)
-            {
-                throw new ArgumentException("SetPixels: the array holds " + length + " colours; the texture needs " + m_Pixels.Length + ".");
-            }
-        }
-
         // An RGB24 texture keeps no alpha: it reads back as opaque.
         private Color32 Stored(Color32 color)
         {
@@ -347,18 +292,6 @@ namespace UnityEngine
             return copy;
         }
 
-        public int depth
-        {
-            get { return m_Depth; }
-            set { m_Depth = value; }
-        }
-
-        public RenderTextureFormat format
-        {
-            get { return m_Format; }
-            set { m_Format = value; }
-        }
-
         public bool useMipMap
         {
             get { return m_UseMipMap; }
@@ -377,11 +310,6 @@ namespace UnityEngine
         {
             EnginePixels();
             return true;
-        }
-
-        public bool IsCreated()
-        {
-            return m_Pixels != null;
         }
 
         // Frees the pixels; the next use makes them again, cleared.

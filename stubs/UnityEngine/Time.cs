@@ -1,5 +1,5 @@
 // Stand-in for Unity's Time: the clock runs on the frames the host steps (Engine.Step), not on the
-// wall clock; timeScale scales game time, realtimeSinceStartup is the unscaled sum.
+// wall clock.
 namespace UnityEngine
 {
     public static class Time
@@ -41,12 +41,6 @@ namespace UnityEngine
         public static int frameCount
         {
             get { return s_FrameCount; }
-        }
-
-        public static float timeScale
-        {
-            get { return s_TimeScale; }
-            set { s_TimeScale = value; }
         }
 
         // The start of a frame of realDelta seconds.

@@ -118,14 +118,6 @@ namespace UnityEngine
             return Find(name);
         }
 
-        public void DetachChildren()
-        {
-            foreach (Transform child in m_Children.ToArray())
-            {
-                child.parent = null;
-            }
-        }
-
         // True when parent is this transform or one of its ancestors.
         public bool IsChildOf(Transform parent)
         {
@@ -177,12 +169,6 @@ namespace UnityEngine
         {
             get { return (object)m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
             set { m_LocalRotation = (object)m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
-        }
-
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
         }
 
         // The world scale, taken axis by axis down the parents (as approximate as Unity's).
@@ -243,11 +229,6 @@ namespace UnityEngine
             return rotation * direction;
         }
 
-        public Vector3 InverseTransformDirection(Vector3 direction)
-        {
-            return Quaternion.Inverse(rotation) * direction;
-        }
-
         // ---- Moves ----
 
         // Along the transform's own axes (Space.Self).
@@ -259,32 +240,6 @@ namespace UnityEngine
         public void Translate(float x, float y, float z)
         {
             Translate(new Vector3(x, y, z));
-        }
-
-        // About the transform's own axes (Space.Self).
-        public void Rotate(Vector3 eulerAngles)
-        {
-            m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulerAngles);
-        }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle)
-        {
-            Rotate(new Vector3(xAngle, yAngle, zAngle));
-        }
-
-        // Points forward at the world position, with world up as up.
-        public void LookAt(Vector3 worldPosition)
-        {
-            Vector3 direction = worldPosition - position;
-            if (direction.sqrMagnitude > 0f)
-            {
-                rotation = Quaternion.LookRotation(direction, Vector3.up);
-            }
-        }
-
-        public void LookAt(Transform target)
-        {
-            LookAt(target.position);
         }
     }
 }

@@ -30,20 +30,10 @@ namespace UnityEngine
             Task.Run(() => Fetch(url));
         }
 
-        public bool isDone
-        {
-            get { return done; }
-        }
-
         // Null while downloading and on success; the message on failure or a non-success status.
         public string error
         {
             get { return done ? failure : null; }
-        }
-
-        public byte[] bytes
-        {
-            get { return done ? data : new byte[0]; }
         }
 
         public string text
@@ -77,23 +67,6 @@ namespace UnityEngine
                     Debug.LogError("WWW.assetBundle: the downloaded data is not an AssetBundle that can be read here");
                 }
                 return null;
-            }
-        }
-
-        public float progress
-        {
-            get
-            {
-                if (done)
-                {
-                    return 1f;
-                }
-                long total = Interlocked.Read(ref expected);
-                if (total <= 0)
-                {
-                    return 0f;
-                }
-                return Mathf.Clamp01((float)Interlocked.Read(ref received) / total);
             }
         }
 
