@@ -655,8 +655,10 @@ namespace Host
             GameObject tutorialObject = Root("Tutorial");
             Tutorial tutorial = tutorialObject.AddComponent<Tutorial>();
             StandbyPage page = standby.GetComponent<StandbyPage>();
-            tutorial.standbyText = page.StandbyText;
-            tutorial.tekst = page.StandbyText.gameObject.AddComponent<GameObjectAPI>();
+            // The tutorial writes and fades a text of its own on the page, so the page's greeting
+            // keeps its colour once the tutorial is over.
+            tutorial.standbyText = AddText(Child(standby.gameObject, "TutorialText", 0, 4.5f, -0.5f), "");
+            tutorial.tekst = tutorial.standbyText.gameObject.AddComponent<GameObjectAPI>();
             tutorial.button = page.InventoryButton.AddComponent<GameObjectAPI>();
             GameObject exclamation = Quad(standby.gameObject, "Exclamation", -9.5f, -5.5f, -0.05f);
             GuiTexture(exclamation, 1, 1);
