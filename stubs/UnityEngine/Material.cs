@@ -12,7 +12,6 @@ namespace UnityEngine
         private Dictionary<string, float> m_Floats = new Dictionary<string, float>();
         private Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
         private Dictionary<string, Vector2> m_Offsets = new Dictionary<string, Vector2>();
-        private Dictionary<string, Vector2> m_Scales = new Dictionary<string, Vector2>();
 
         // A new material has a white _Color and an empty _MainTex, as Unity's common shaders do.
         public Material(Shader shader)
@@ -32,7 +31,6 @@ namespace UnityEngine
             m_Floats = new Dictionary<string, float>(source.m_Floats);
             m_Textures = new Dictionary<string, Texture>(source.m_Textures);
             m_Offsets = new Dictionary<string, Vector2>(source.m_Offsets);
-            m_Scales = new Dictionary<string, Vector2>(source.m_Scales);
         }
 
         // Object.Instantiate of a material: a copy with its own values.
@@ -43,7 +41,6 @@ namespace UnityEngine
             copy.m_Floats = new Dictionary<string, float>(m_Floats);
             copy.m_Textures = new Dictionary<string, Texture>(m_Textures);
             copy.m_Offsets = new Dictionary<string, Vector2>(m_Offsets);
-            copy.m_Scales = new Dictionary<string, Vector2>(m_Scales);
             return copy;
         }
 

@@ -11,9 +11,6 @@ namespace UnityEngine
 {
     public class Object
     {
-        private static int s_NextId;
-
-        private int m_InstanceId = ++s_NextId;
         private string m_Name = "";
         internal bool m_Destroyed;
 
@@ -178,9 +175,7 @@ namespace UnityEngine
 
         internal virtual Object CloneAsset()
         {
-            Object copy = (Object)MemberwiseClone();
-            copy.m_InstanceId = ++s_NextId;
-            return copy;
+            return (Object)MemberwiseClone();
         }
 
         // Creates the clone's GameObjects and components (constructors only, no messages).

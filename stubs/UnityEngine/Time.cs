@@ -9,7 +9,6 @@ namespace UnityEngine
         private static float s_Realtime;
         private static float s_SmoothDeltaTime;
         private static float s_LevelLoadTime;
-        private static float s_TimeScale = 1f;
         private static int s_FrameCount;
 
         public static float deltaTime
@@ -48,7 +47,7 @@ namespace UnityEngine
         {
             s_FrameCount++;
             s_Realtime += realDelta;
-            s_DeltaTime = realDelta * s_TimeScale;
+            s_DeltaTime = realDelta;
             s_Time += s_DeltaTime;
             s_SmoothDeltaTime = s_FrameCount == 1 ? s_DeltaTime : s_SmoothDeltaTime + (s_DeltaTime - s_SmoothDeltaTime) * 0.2f;
         }
@@ -65,7 +64,6 @@ namespace UnityEngine
             s_Realtime = 0f;
             s_SmoothDeltaTime = 0f;
             s_LevelLoadTime = 0f;
-            s_TimeScale = 1f;
             s_FrameCount = 0;
         }
     }
