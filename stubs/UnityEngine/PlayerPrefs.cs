@@ -135,7 +135,13 @@ namespace UnityEngine
             }
             lock (gate)
             {
-                Store()[key] = entry;
+                // Setting the value a key already holds changes nothing and writes nothing.
+                Entry current;
+                if (Store().TryGetValue(key, out current) && current.Equals(entry))
+                {
+                    return;
+                }
+                entries[key] = entry;
                 Write();
             }
         }
