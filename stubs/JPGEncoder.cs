@@ -30,19 +30,7 @@ public class JPGEncoder
     public void doEncoding()
     {
         // Texture rows run bottom-up, as in Unity; a JPEG's run top-down.
-        byte[] rgb = new byte[width * height * 3];
-        for (int y = 0; y < height; y++)
-        {
-            int source = (height - 1 - y) * width;
-            int target = y * width * 3;
-            for (int x = 0; x < width; x++)
-            {
-                Color32 pixel = pixels[source + x];
-                rgb[target + x * 3] = pixel.r;
-                rgb[target + x * 3 + 1] = pixel.g;
-                rgb[target + x * 3 + 2] = pixel.b;
-            }
-        }
+        byte[] rgb = Texture2D.TopDownBytes(pixels, width, height, 3);
 
         using (MemoryStream stream = new MemoryStream())
         {

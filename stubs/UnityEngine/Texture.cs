@@ -170,26 +170,38 @@ namespace UnityEngine
         // Real PNG bytes (RGBA, rows top-down as PNG wants).
         public byte[] EncodeToPNG()
         {
-            byte[] rgba = new byte[m_Width * m_Height * 4];
-            for (int y = 0; y < m_Height; y++)
-            {
-                int source = (m_Height - 1 - y) * m_Width;
-                int target = y * m_Width * 4;
-                for (int x = 0; x < m_Width; x++)
-                {
-                    Color32 pixel = m_Pixels[source + x];
-                    rgba[target + x * 4] = pixel.r;
-                    rgba[target + x * 4 + 1] = pixel.g;
-                    rgba[target + x * 4 + 2] = pixel.b;
-                    rgba[target + x * 4 + 3] = pixel.a;
-                }
-            }
+            byte[] rgba = TopDownBytes(m_Pixels, m_Width, m_Height, 4);
             using (MemoryStream stream = new MemoryStream())
             {
                 StbImageWriteSharp.ImageWriter writer = new StbImageWriteSharp.ImageWriter();
                 writer.WritePng(rgba, m_Width, m_Height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, stream);
                 return stream.ToArray();
             }
+        }
+
+        // Pixels stored bottom-up (as in Unity) turned into top-down RGB (3 channels) or RGBA (4)
+        // bytes, as image files want them.
+        internal static byte[] TopDownBytes(Color32[] pixels, int width, int height, int channels)
+        {
+            byte[] bytes = new byte[width * height * channels];
+            for (int y = 0; y < height; y++)
+            {
+                int source = (height - 1 - y) * width;
+                int target = y * width * channels;
+                for (int x = 0; x < width; x++)
+                {
+                    Color32 pixel = pixels[source + x];
+                    int at = target + x * channels;
+                    bytes[at] = pixel.r;
+                    bytes[at + 1] = pixel.g;
+                    bytes[at + 2] = pixel.b;
+                    if (channels == 4)
+                    {
+                        bytes[at + 3] = pixel.a;
+                    }
+                }
+            }
+            return bytes;
         }
 
         // Reads PNG or JPEG bytes; the texture takes the image's size and becomes ARGB32. Answers
