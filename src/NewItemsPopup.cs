@@ -118,6 +118,7 @@ public class NewItemsPopup : MonoBehaviour
             m_eState = EState.HIDE;
             enabled = false;
             blend1 = 0;
+            NewItemQueue.instance.new_items_available = false;
             gameObject.SetActive(false);
         }
         SetFade(blend1);

@@ -175,7 +175,7 @@ public class SaveGame : MonoBehaviour
 
     public void AskForRating()
     {
-        EtceteraWrapper.AskForReview("iQuarium", "Do you like iQuarium? Please rate it!", "", false);
+        EtceteraWrapper.AskForReview(LocalizationManager.singleton.GetText("IQ_049"), LocalizationManager.singleton.GetText("IQ_050"), "", false);
     }
 
     /// <summary>

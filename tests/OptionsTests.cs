@@ -213,10 +213,12 @@ public class OptionsTests
         return port;
     }
 
-    // The downloads run on their own; frames are stepped until the board has its answer.
+    // The downloads run on their own; frames are stepped until the board has its answer, for at
+    // most the downloads' own 10 s timeout.
     static void WaitFor(Host.Commands game, Func<bool> done)
     {
-        for (int i = 0; i < 100 && !done(); i++)
+        System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+        while (!done() && clock.Elapsed.TotalSeconds < 10)
         {
             Thread.Sleep(20);
             game.Play("wait 0.1");
@@ -244,6 +246,14 @@ public class OptionsTests
             Assert.Equal(3, news.NewsVersion);
             Assert.True(news._Board.enabled);
             Assert.Equal(3, news._Board.sharedMaterial.mainTexture.height);
+            // The link comes in a download of its own: until it is read the banner opens the
+            // default address.
+            WaitFor(game, () =>
+            {
+                int tapped = Engine.Printed.Count;
+                game.Play("tap News_Banner");
+                return Game.PrintedSince(tapped).Contains("OpenURL: http://127.0.0.1/news");
+            });
 
             int mark = Engine.Printed.Count;
             game.Play("tap News_Banner", "tap MoreGames", "tap OnlineHelp", "tap SendEmail", "wait 1");

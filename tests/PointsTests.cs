@@ -11,10 +11,21 @@ public class PointsTests
 {
     static readonly (string, int)[] PastTutorial = { ("Points", 3), ("Theme Enabled", 1), ("FirstTime", 1) };
 
+    // The game counts whole minutes from the saved minute (it saves no seconds) to its clock, so
+    // a date saved in a minute's last seconds could be read a minute later: it waits for the next.
+    static DateTime Now()
+    {
+        while (DateTime.Now.Second >= 45)
+        {
+            System.Threading.Thread.Sleep(100);
+        }
+        return DateTime.Now;
+    }
+
     // A past-tutorial save whose saved date lies that far from now, plus any other keys.
     static (string, int)[] Saved(TimeSpan fromNow, params (string, int)[] more)
     {
-        DateTime d = DateTime.Now + fromNow;
+        DateTime d = Now() + fromNow;
         return PastTutorial.Concat(more).Concat(new[] { ("Data Year", d.Year), ("Data Month", d.Month), ("Data Day", d.Day),
             ("Data Hour", d.Hour), ("Data Minute", d.Minute) }).ToArray();
     }
@@ -72,6 +83,21 @@ public class PointsTests
     }
 
     [Fact]
+    public void TheGreetingWaitsUntilThePopupOfTheItemsTheTimeAwayUnlockedHasGone()
+    {
+        var game = Game.Launch(Game.NewFolder(), Saved(TimeSpan.FromDays(-6), ("Points", 40), ("CurrentStage", 21), ("SaveUpdated", 1))).Play("wait 4");
+        NewItemsPopup popup = (NewItemsPopup)Object.FindObjectOfType(typeof(NewItemsPopup));
+        Assert.True(popup != null && popup.enabled, "the new items are shown");
+        Assert.Equal(MenuState.Panel, Game.Page);
+
+        int mark = Engine.Printed.Count;
+        game.Play("wait 8", "show");
+        Assert.False(popup.gameObject.activeSelf);
+        Assert.Equal(MenuState.Standby, Game.Page);
+        Assert.Contains(Game.PrintedSince(mark), l => l.Contains("You have been away for so long!"));
+    }
+
+    [Fact]
     public void OtherThemesPayAPointAHundredMinutesWithoutHungerAndAFutureDatePaysNothing()
     {
         Game.Launch(Game.NewFolder(), Saved(TimeSpan.FromDays(-1), ("Selected Theme", 1))).Play("wait 4");
@@ -94,7 +120,7 @@ public class PointsTests
         try
         {
             // A day passes while the game is paused.
-            SaveGame.SaveDate(DateTime.Now.AddDays(-1));
+            SaveGame.SaveDate(Now().AddDays(-1));
             game.Play("resume");
             Assert.Equal(3 + 144, SaveGame.Points);
             Assert.Equal(24 * 60, SaveGame.HungerMinutes);

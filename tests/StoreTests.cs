@@ -294,12 +294,13 @@ public class StoreTests
         Assert.Equal(1, PlayerPrefs.GetInt("RatingsAskingAllowed"));
         Assert.DoesNotContain(Engine.Printed, l => l.StartsWith(Prompt));
         game.Play("wait 2");
-        Assert.Contains(Engine.Printed, l => l.StartsWith(Prompt));
+        Assert.Contains(Prompt + "Enjoying your aquarium? - If you like your aquarium, please take a moment to rate it. Thank you!", Engine.Printed);
 
-        // SaveGame starts with the aquarium level, 2 s after the launch.
-        game = Game.Launch(data).Play("wait 11");
+        // SaveGame starts with the aquarium level, 2 s after the launch; the prompt speaks the
+        // language chosen.
+        game = Game.Launch(data, ("Language", (int)LocalizationManager.ELanguageID.POLISH)).Play("wait 11");
         Assert.DoesNotContain(Engine.Printed, l => l.StartsWith(Prompt));
         game.Play("wait 2");
-        Assert.Contains(Engine.Printed, l => l.StartsWith(Prompt));
+        Assert.Contains(Prompt + "Podoba ci się twoje akwarium? - Jeśli podoba ci się twoje akwarium, poświęć chwilę, aby je ocenić. Dziękujemy!", Engine.Printed);
     }
 }
