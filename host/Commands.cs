@@ -1,5 +1,5 @@
 // The typed commands, one a line, that play the player's part: time passing, touches, keys, the
-// on-screen keyboard, pause and resume, a look at the screen, quitting. Every line the host writes
+// on-screen keyboard, pause and resume, a shake, a look at the screen, quitting. Every line the host writes
 // goes through Engine.Print, so tests read it in Engine.Printed like the game's own lines.
 using System.Collections.Generic;
 using System.Globalization;
@@ -86,6 +86,12 @@ namespace Host
                 case "resume":
                     Engine.SetPaused(verb == "pause");
                     Frames(1);
+                    return;
+                case "shake":
+                    // A second of shaking at 2 g, then the phone lies at rest again.
+                    Input.HostAcceleration(new Vector3(0.0f, 0.0f, -2.0f));
+                    Frames(30);
+                    Input.HostAcceleration(new Vector3(0.0f, 0.0f, -1.0f));
                     return;
                 case "show":
                     Show();
@@ -201,7 +207,7 @@ namespace Host
         }
 
         // The aquarium behind the menu: each fish (where, what it does, how fast, the skin drawn or
-        // the two being blended), the food sinking and the fish's hunger.
+        // the two being blended), the food sinking, the fish's hunger and the bubbles a shake makes.
         static void ShowTank()
         {
             foreach (Object found in Object.FindObjectsOfType(typeof(FishAI)))
@@ -222,6 +228,11 @@ namespace Host
             {
                 string food = string.Join(" ", Object.FindObjectsOfType(typeof(Jedzenie)).Select(f => ((Jedzenie)f)._FoodType.ToString()));
                 Engine.Print("food: " + (food.Length > 0 ? food : "none") + ", hunger " + SaveGame.HungerMinutes + " min");
+            }
+            Shaker shaker = (Shaker)Object.FindObjectOfType(typeof(Shaker));
+            if (shaker != null)
+            {
+                Engine.Print("bubbles: " + (shaker.Bubbles.emit ? "emitting" : "not emitting"));
             }
             DirtMaster dirt = (DirtMaster)Object.FindObjectOfType(typeof(DirtMaster));
             if (dirt != null && dirt._BaseDirt != null)

@@ -629,12 +629,11 @@ namespace Host
             GameObject go = page.gameObject;
             // The button that opens the panel sits in the bottom row: the water stays free for the
             // food the tutorial has the player drop from this page (FoodManager drops none where a
-            // tap hits the GUI).
-            Btn(go, Buttons.MainPanel, 7, -7);
+            // tap hits the GUI). It is the page's way out, which the tutorial hides while it runs.
             StandbyPage standby = go.AddComponent<StandbyPage>();
+            standby.ExitButton = Btn(go, Buttons.MainPanel, 7, -7);
             standby.StandbyText = AddText(Child(go, "StandbyText", 0, 4.5f, -0.5f), "");
             standby.InventoryButton = Btn(go, Buttons.OpenInventory, -11, -7);
-            standby.ExitButton = Quad(go, "Exit", 11, -7);
             standby.Logo = Quad(go, "Logo", 0, 7.5f);
             standby.GUIClock = Quad(go, "GUIClock", 11, 7.5f);
             ClockFace(standby.GUIClock);
@@ -648,8 +647,8 @@ namespace Host
             return page;
         }
 
-        // The tutorial drives the Standby page's text, buttons and logo, and hides the inventory's
-        // back button while it runs.
+        // The tutorial drives the Standby page's text, buttons and logo, and hides the page's and
+        // the inventory's buttons to the panel while it runs.
         static Tutorial BuildTutorial(MenuPage standby, MenuPage inventory)
         {
             GameObject tutorialObject = Root("Tutorial");
@@ -1032,6 +1031,10 @@ namespace Host
             sound.clip.length = 4;
             sound.loop = true;
             go.AddComponent<Bubbles>();
+            // Shaking the phone makes bubbles; the light starts 3 s after the level.
+            Shaker shaker = go.AddComponent<Shaker>();
+            shaker.Light = Child(go, "ShakeLight").AddComponent<ParticleEmitter>();
+            shaker.Bubbles = Child(go, "ShakeBubbles").AddComponent<ParticleEmitter>();
         }
 
         // The options page's language carousel: an icon per language in the enum's order, 4 units

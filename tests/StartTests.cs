@@ -47,6 +47,15 @@ public class StartTests
     }
 
     [Fact]
+    public void AShakeStartsTheBubblesAndTheyStopSoonAfterThePhoneRests()
+    {
+        var game = Game.Launch(Game.NewFolder(), PastTutorial).Play("wait 4");
+        int mark = Engine.Printed.Count;
+        game.Play("shake", "show", "wait 2", "show");
+        Assert.Equal(new[] { "bubbles: emitting", "bubbles: not emitting" }, Game.PrintedSince(mark).Where(l => l.StartsWith("bubbles")));
+    }
+
+    [Fact]
     public void ExitAsksNoReturnsAndYesSchedulesRemindersSavesAndQuits()
     {
         var game = Game.Launch(Game.NewFolder(), ("Points", 3), ("FirstTime", 1)).Play("wait 4", "key Escape", "wait 1");

@@ -39,7 +39,9 @@ public class TutorialTests
             var game = Game.Launch(Game.NewFolder()).Play("wait 8");
             Assert.Equal((2, 0), StageAndPoints());
             Assert.Equal("Welcome! Your aquarium is empty. Open the shop to set it up.", StandbyText());
-            Assert.False(Tutorial.instance.ExitButton.activeSelf);
+            // The panel's button is hidden: neither its name nor its screen point opens the panel.
+            game.Play("tap MainPanel", "tap 598 42", "wait 1");
+            Assert.Equal((MenuState.Standby, 2), (Game.Page, SaveGame.CurrentStage));
 
             // The water, the stone and the fish, each from its own category; each pays a point.
             var purchases = new[] { ("Aquarium", 3, 1), ("Stone", 5, 2), ("Fish", 7, 3) };
@@ -78,7 +80,9 @@ public class TutorialTests
             game.Play("tap 400 300", "wait 1");
             Assert.Equal((21, 5), StageAndPoints());
             Assert.Equal(1, ended);
-            Assert.True(Tutorial.instance.ExitButton.activeSelf && Tutorial.instance.exitButtonShop.activeSelf);
+            Assert.True(Tutorial.instance.exitButtonShop.activeSelf);
+            game.Play("tap MainPanel", "wait 1");
+            Assert.Equal(MenuState.Panel, Game.Page);
         }
         finally
         {

@@ -1,6 +1,7 @@
 // Stand-in for Unity's Input, Touch, TouchPhase and KeyCode. The host moves one finger (which is
-// also mouse button 0 and touch 0, as Unity on a phone reports it) and presses keys; the game
-// reads that state during the next frame, and Engine.Step calls EndFrame to advance the edges.
+// also mouse button 0 and touch 0, as Unity on a phone reports it), presses keys and shakes the
+// phone; the game reads that state during the next frame, and Engine.Step calls EndFrame to
+// advance the edges.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -84,6 +85,9 @@ namespace UnityEngine
 
         private static bool s_MultiTouchEnabled = true;
 
+        // In g.
+        private static Vector3 s_Acceleration = new Vector3(0.0f, 0.0f, -1.0f);
+
         public static Vector3 mousePosition
         {
             get { return s_MousePosition; }
@@ -95,10 +99,10 @@ namespace UnityEngine
             set { s_MultiTouchEnabled = value; }
         }
 
-        // A phone lying flat, screen up.
+        // A phone lying flat, screen up, unless the host shakes it.
         public static Vector3 acceleration
         {
-            get { return new Vector3(0.0f, 0.0f, -1.0f); }
+            get { return s_Acceleration; }
         }
 
         public static int touchCount
@@ -223,6 +227,12 @@ namespace UnityEngine
         {
             s_KeysDown.Add(key);
             s_KeysHeld.Add(key);
+        }
+
+        // The phone's acceleration in g until the next call.
+        public static void HostAcceleration(Vector3 value)
+        {
+            s_Acceleration = value;
         }
 
         // Called by Engine at the end of each Step.
