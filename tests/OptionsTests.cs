@@ -95,6 +95,14 @@ public class OptionsTests
         Assert.Same(Resources.Load("Localization/POLISH/IQ_082"), Find<LocalizationTexture>().renderer.sharedMaterial.mainTexture);
         Assert.Equal("Darmowe punkty", Find<BuyPointsPage>().buyButtonText.text);
 
+        // One slot further is Russian, with its icon centred; back to Polish for the next launch.
+        game.Play("press 400 85", "move 350 85", "move 300 85", "move 287 85", "release", "wait 1");
+        Assert.Equal("Настройки", title.text);
+        Assert.Equal(0, Find<LanguageSelector>().transform.FindChild("Icon RUSSIAN").localPosition.x, 2);
+        Assert.Same(Resources.Load("Localization/RUSSIAN/IQ_082"), Find<LocalizationTexture>().renderer.sharedMaterial.mainTexture);
+        game.Play("press 287 85", "move 350 85", "move 400 85", "release", "wait 1");
+        Assert.Equal("Opcje", title.text);
+
         game = Game.Launch(data).Play("wait 1");
         Assert.EndsWith("...", Find<LoadingTextss>().GetComponent<TextMesh>().text);
         Assert.Contains(Find<LoadingTextss>().GetComponent<TextMesh>().text, new[] { "Karmimy rybkę...", "Napełniamy akwarium...", "Podgrzewamy wodę..." });
@@ -103,20 +111,13 @@ public class OptionsTests
         Assert.Same(Resources.Load("Localization/POLISH/IQ_082"), Find<LocalizationTexture>().renderer.sharedMaterial.mainTexture);
     }
 
-    // The carousel loads a language only where it settles, and only one that has a table.
+    // The carousel loads a language only where it settles.
     [Fact]
-    public void AShortDragSnapsBackAndALanguageWithoutATableIsRefused()
+    public void AShortDragSnapsBack()
     {
         var game = Game.Launch(Game.NewFolder(), PastTutorial).Play(ToOptions);
         game.Play("press 400 85", "move 360 85", "release", "wait 1");
         Assert.Equal(LocalizationManager.ELanguageID.ENGLISH, LocalizationManager.singleton.SelectedLanguage);
-
-        int mark = Engine.Printed.Count;
-        game.Play("press 500 85", "move 400 85", "move 300 85", "move 274 85", "release", "wait 1");
-        Assert.Contains(Game.PrintedSince(mark), l => l.Contains("no text table for RUSSIAN"));
-        Assert.Equal(LocalizationManager.ELanguageID.ENGLISH, LocalizationManager.singleton.SelectedLanguage);
-        Assert.Equal("Off", Find<OptionsPage>()._BabyModeText.text);
-        Assert.Equal(0, PlayerPrefs.GetInt("Language"));
     }
 
     [Fact]
