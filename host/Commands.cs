@@ -1,6 +1,7 @@
 // The typed commands, one a line, that play the player's part: time passing, touches, keys, the
-// on-screen keyboard, pause and resume, a shake, a look at the screen, quitting. Every line the host writes
-// goes through Engine.Print, so tests read it in Engine.Printed like the game's own lines.
+// on-screen keyboard, pause and resume, a shake, a look at the screen, quitting. Every line the
+// host writes goes through Engine.Print, so tests read it in Engine.Printed like the game's own
+// lines.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
