@@ -25,8 +25,11 @@ namespace UnityEngine
         public float outTangent { get { return m_OutTangent; } set { m_OutTangent = value; } }
     }
 
+    // Serialized, as in Unity, so an instantiated prefab keeps its own copy of the curve.
+    [Serializable]
     public sealed class AnimationCurve
     {
+        [SerializeField]
         private Keyframe[] m_Keys;
 
         public AnimationCurve(params Keyframe[] keys)
