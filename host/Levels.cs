@@ -233,15 +233,16 @@ namespace Host
                 Item(go, 3, "Food_Blue", eTypPrzedmiotu.Jedzenie, 30, null),
                 Item(go, 4, "Food_Citron", eTypPrzedmiotu.Jedzenie, 100, null),
                 Item(go, 5, "Food_Aphrodisiac", eTypPrzedmiotu.Jedzenie, 500, null),
-                Item(go, 10, "Stone1", eTypPrzedmiotu.Kamien, 1, Movable("Stone1", -20, 6, 40, 6, false, typeof(TutorialGravel))),
+                Item(go, 31, "Stone1", eTypPrzedmiotu.Kamien, 1, Movable("Stone1", -20, 6, 40, 6, false, typeof(TutorialGravel))),
                 Item(go, 11, "Sand1", eTypPrzedmiotu.Piasek, 5, SandPrefab("Sand1", 0, 3, 35)),
-                Item(go, 20, "Plant1", eTypPrzedmiotu.Roslina, 2, Movable("Plant1", 15, 10, 45, 14, true, typeof(TutorialPlant))),
-                Item(go, 21, "Plant2", eTypPrzedmiotu.Roslina, 50, Movable("Plant2", -10, 10, 50, 14, true)),
-                Item(go, 30, "Driftwood1", eTypPrzedmiotu.Driftwood, 10, Movable("Driftwood1", 25, 6, 40, 6, false)),
-                Item(go, 40, "Backdrop1", eTypPrzedmiotu.Tlo, 20, Decor("Backdrop1", 0, 22, 63)),
-                Item(go, 50, "Clock1", eTypPrzedmiotu.Zegar, 200, ClockPrefab("Clock1", 30, 30, 60)),
-                Item(go, 60, "Wreck1", eTypPrzedmiotu.Ornament, 1000, Decor("Wreck1", -25, 6, 45, true)),
-                Item(go, 41, "Backdrop2", eTypPrzedmiotu.Tlo, 300, Decor("Backdrop2", 0, 22, 63)),
+                Item(go, 21, "Plant1", eTypPrzedmiotu.Roslina, 2, Movable("Plant1", 15, 10, 45, 14, true, typeof(TutorialPlant))),
+                Item(go, 22, "Plant2", eTypPrzedmiotu.Roslina, 50, Movable("Plant2", -10, 10, 50, 14, true)),
+                Item(go, 41, "Driftwood1", eTypPrzedmiotu.Driftwood, 10, Movable("Driftwood1", 25, 6, 40, 6, false)),
+                Item(go, 81, "Backdrop1", eTypPrzedmiotu.Tlo, 20, Decor("Backdrop1", 0, 22, 63)),
+                Item(go, 62, "Clock1", eTypPrzedmiotu.Zegar, 200, ClockPrefab("Clock1", 30, 30, 60)),
+                Item(go, 51, "Wreck1", eTypPrzedmiotu.Ornament, 1000, Decor("Wreck1", -25, 6, 45, true)),
+                Item(go, 82, "Backdrop2", eTypPrzedmiotu.Tlo, 300, Decor("Backdrop2", 0, 22, 63)),
+                Item(go, 77, "StoneOfLove", eTypPrzedmiotu.Kamien, 400, StoneOfLovePrefab()),
                 // The water: owning it (save id 80) brings the finger (Shop.Palec); it is never sold.
                 Item(go, 80, "Aquarium", eTypPrzedmiotu.Akwarium, 0, AquariumPrefab()),
             };
@@ -289,6 +290,18 @@ namespace Host
                 {
                     go.AddComponent<RateTheApp>();
                 }
+            });
+        }
+
+        // The stone of love (save id 77, iQuariumPopulation._StoneOfLoveID): owned, it raises the
+        // chance of a new fish; it fades in when a fish eats the love food (ItemStoneOfLove).
+        static GameObject StoneOfLovePrefab()
+        {
+            return Prefab("StoneOfLove", go =>
+            {
+                go.transform.position = new Vector3(-35, 6, 40);
+                Quad(go);
+                go.AddComponent<ItemStoneOfLove>()._FadeAnim = AnimationCurve.Linear(0, 0, 1, 1);
             });
         }
 

@@ -203,18 +203,34 @@ public class FishTests
         }
     }
 
+    // The stone of love's fade (0 hidden, 1 shown; a value never set reads 0, as in Unity).
+    static float Lerp(Material stone)
+    {
+        var floats = (Dictionary<string, float>)typeof(Material).GetField("m_Floats", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(stone);
+        return floats.GetValueOrDefault("_Lerp");
+    }
+
+    // Feeds the love food a day and a half after the last time; 1 if a new fish is on its way.
+    static int FeedOnAStraightDay(Commands game)
+    {
+        SaveTime("TimeAteAphrodisiac", DateTime.Now.AddHours(-36));
+        game.Play("tap Food", "tap 400 300");
+        Assert.True(Until(game, () => Food().Length == 0, 25));
+        return PlayerPrefs.GetInt("AddNewFish");
+    }
+
     [Fact]
     public void AphrodisiacOnStraightDaysBringsASecondFishTwelveHoursLaterThatEatsAndKeepsItsColour()
     {
+        // The first straight day's roll fails at 0.1 and passes with the stone of love's 0.2 more;
+        // the stone fades in as the fish eats the love food.
+        Assert.Equal(0, FeedOnAStraightDay(Game.Launch(Game.NewFolder(), With(("Item|5| Enabled", 1), ("FoodType", 3))).Play("wait 4")));
         string data = Game.NewFolder();
-        var game = Game.Launch(data, With(("Item|5| Enabled", 1), ("FoodType", 3))).Play("wait 4");
-        for (int day = 0; PlayerPrefs.GetInt("AddNewFish") == 0; day++)
-        {
-            Assert.True(day < 15);
-            SaveTime("TimeAteAphrodisiac", DateTime.Now.AddHours(-36));
-            game.Play("tap Food", "tap 400 300");
-            Assert.True(Until(game, () => Food().Length == 0, 25));
-        }
+        var game = Game.Launch(data, With(("Item|5| Enabled", 1), ("FoodType", 3), ("Item|77| Enabled", 1))).Play("wait 4");
+        Material stone = ((ItemStoneOfLove)Object.FindObjectOfType(typeof(ItemStoneOfLove))).renderer.material;
+        Assert.Equal(0, Lerp(stone));
+        Assert.Equal(1, FeedOnAStraightDay(game));
+        Assert.True(Until(game, () => Lerp(stone) == 1, 1));
 
         SaveTime("TimeAddNewFish", DateTime.Now.AddHours(-11));
         game.Play("pause", "resume");

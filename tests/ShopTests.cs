@@ -75,7 +75,7 @@ public class ShopTests
     [Fact]
     public void InventoryListsEachCategorysUnlockedItemsWithTheirStatusAndBackMarksTheFirstRunDone()
     {
-        var game = Inventory(("Points", 60), ("Item|20| Enabled", 1));
+        var game = Inventory(("Points", 60), ("Item|21| Enabled", 1));
         Assert.Equal(MenuState.Inventory, Game.Page);
         Assert.Equal(new[] { "Fish", "Orange food", "Blue food", "Aquarium" }, Rows());
 
@@ -100,16 +100,16 @@ public class ShopTests
         {
             var game = Panel(data, ("Points", 1200)).Play("tap OpenInventory", "wait 1", "tap KategoriaDriftwood", "wait 1", Row(0), "wait 1");
             Assert.Equal(new[] { "Driftwood1" }, Items());
-            Assert.Equal(1200, SaveGame.getItemBuyPoints(30));
+            Assert.Equal(1200, SaveGame.getItemBuyPoints(41));
 
             // Driftwood and ornament share one slot.
             game.Play("tap KategoriaWraki", "wait 1", Row(0), "wait 1");
             Assert.Equal(new[] { "Wreck1" }, Items());
-            Assert.Equal(0, SaveGame.getItemEnabled(30));
+            Assert.Equal(0, SaveGame.getItemEnabled(41));
 
             game.Play(Row(0), "wait 1");
             Assert.Empty(Items());
-            Assert.Equal(0, SaveGame.getItemEnabled(60));
+            Assert.Equal(0, SaveGame.getItemEnabled(51));
 
             game.Play("tap KategoriaRosliny", "wait 1", Row(0), Row(1), "wait 1", "quit");
             Assert.Equal(new[] { "Driftwood1", "Wreck1", "Plant1", "Plant2" }, bought);
@@ -131,13 +131,13 @@ public class ShopTests
         Assert.True(Find<InventoryPage>().CheckItLaterText.activeSelf);
         game.Play(Row(0), "wait 1");
         Assert.Equal(new[] { "Aquarium" }, Items());
-        Assert.Equal(0, SaveGame.getItemEnabled(60));
+        Assert.Equal(0, SaveGame.getItemEnabled(51));
 
         game.Play("tap KategoriaBackdrops", "wait 1", "press 456 353", "move 456 320", "move 456 280", "release", "wait 1");
         Assert.Equal(new[] { "Aquarium" }, Items());
         game.Play(Row(0), "wait 1", Row(1), "wait 1");
         Assert.Equal(new[] { "Aquarium", "Backdrop2" }, Items());
-        Assert.Equal(0, SaveGame.getItemEnabled(40));
+        Assert.Equal(0, SaveGame.getItemEnabled(81));
 
         game.Play("tap KategoriaRybie", "wait 1");
         Assert.Equal("Aquarium", Rows()[4]);
@@ -175,13 +175,13 @@ public class ShopTests
         PanelPage panel = Find<PanelPage>();
         NewItemsPopup popup = panel.NewItemsPopup.GetComponent<NewItemsPopup>();
 
-        queue.AddItem(shop.getShopItemByID(10));
+        queue.AddItem(shop.getShopItemByID(31));
         Assert.Equal(0, queue.GetItemsNo());
         queue.AddItem(shop.getShopItemByID(11));
         popup.Show();
         Assert.False(popup.item2.gameObject.activeSelf);
         queue.AddItem(shop.getShopItemByID(11));
-        queue.AddItem(shop.getShopItemByID(21));
+        queue.AddItem(shop.getShopItemByID(22));
         popup.Show();
         Assert.True(popup.item2.gameObject.activeSelf);
         Assert.Equal("Tall plant", popup.item2.text);
@@ -189,9 +189,9 @@ public class ShopTests
 
         // 46 points: Tall plant is 40 minutes away, Citron food 540, Love food 4540.
         NextItemPopup next = panel.NextItemPopup.GetComponent<NextItemPopup>();
-        foreach (var (id, unit) in new[] { (21, 0), (4, 1), (5, 2) })
+        foreach (var (id, unit) in new[] { (22, 0), (4, 1), (5, 2) })
         {
-            next.SetItem(shop.getShopItemByID(id), shop.getShopItemByID(20));
+            next.SetItem(shop.getShopItemByID(id), shop.getShopItemByID(21));
             Assert.Equal(new[] { unit == 0, unit == 1, unit == 2 }, new[] { next.InMinutes.activeSelf, next.InHours.activeSelf, next.InDays.activeSelf });
         }
     }
@@ -200,7 +200,7 @@ public class ShopTests
     public void MoveModeDragsAPlantWithinItsBoundsAndTheNextLaunchKeepsWhereItWasPut()
     {
         string data = Game.NewFolder();
-        var game = Panel(data, ("Points", 60), ("Item|80| Enabled", 1), ("Item|20| Enabled", 1));
+        var game = Panel(data, ("Points", 60), ("Item|80| Enabled", 1), ("Item|21| Enabled", 1));
         Transform plant = Item("Plant1");
         string at = At(plant.position);
         string y = at.Split(' ')[1];
@@ -210,7 +210,7 @@ public class ShopTests
         game.Play("tap MoveItem", "press " + at, "move 300 " + y, "move 0 " + y, "release", "tap MoveItem");
         Assert.False(GameMenu.instance.MoveItemsMode);
         Assert.Equal(-31f, plant.position.x, 2);
-        Assert.Equal(-31f, PlayerPrefs.GetFloat("OverridePos_20"), 2);
+        Assert.Equal(-31f, PlayerPrefs.GetFloat("OverridePos_21"), 2);
         game.Play("quit");
 
         Game.Launch(data).Play("wait 4");
@@ -220,7 +220,7 @@ public class ShopTests
     [Fact]
     public void APlantGrowsWithThePointsEarnedSinceItWasBoughtAgainOnResumeUpToItsFullSize()
     {
-        var game = Game.Launch(Game.NewFolder(), ("Points", 450), ("Item|20| Enabled", 1), ("Item|20| BuyPoints", 200)).Play("wait 4");
+        var game = Game.Launch(Game.NewFolder(), ("Points", 450), ("Item|21| Enabled", 1), ("Item|21| BuyPoints", 200)).Play("wait 4");
         Transform plant = Item("Plant1");
         Assert.Equal(1.5f, plant.localScale.y, 2);
 
@@ -265,7 +265,7 @@ public class ShopTests
         Assert.Equal(0, SaveGame.GUIClock);
 
         // The shop sends OnShopEventBuy 0.1 s after the purchase (Shop.RunNewItem).
-        Shop.instance.BuyItem(50);
+        Shop.instance.BuyItem(62);
         SaveGame.GUIClock = 0;
         game.Play("wait 0.2");
         Assert.Equal(1, SaveGame.GUIClock);

@@ -223,10 +223,16 @@ public class StoreTests
         Assert.True(Ready());
         Assert.Equal("On", options.GooglePlusText.text);
 
-        // Signed out, a plant is bought (a quarter of the four plants); the Game Center button
-        // signs in, then sends the week since the first launch and shows the achievements.
+        // Signed out, a plant, a stone, the driftwood, the clock, a backdrop and the wreck are bought
+        // (a quarter of the four plants and backdrops, a third of the three rocks, driftwoods and
+        // clocks, the wreck's own whole); the Game Center button signs in, then sends the week since
+        // the first launch and shows the achievements.
         game.Play("tap GooglePlus", "wait 1", "tap MainPanel", "wait 1", "tap MainPanel", "wait 1");
-        Shop.instance.BuyItem(21);
+        foreach (int id in new[] { 21, 31, 41, 62, 81, 51 })
+        {
+            Shop.instance.BuyItem(id);
+        }
+        Assert.True(TSingleton<IDGameCenterWrapper>.singleton.IsAchievementCompleted("ACHIEVEMENT_ID_E07"));
         int mark = Engine.Printed.Count;
         game.Play("tap GameCenter", "wait 1");
         Assert.True(Ready());
@@ -238,7 +244,7 @@ public class StoreTests
         var kept = Enumerable.Range(0, PlayerPrefsWrapper.GetIntSecure("NumCashedAchievements")).ToDictionary(
             i => PlayerPrefsWrapper.GetStringSecure("Achieve_Cashed_id" + i, ""), i => PlayerPrefsWrapper.GetFloatSecure("Achieve_Cashed_val" + i));
         Assert.Equal(27, kept["ACHIEVEMENT_ID_E08"]);
-        Assert.Equal(25, kept["ACHIEVEMENT_ID_M10"]);
+        Assert.Equal(new float[] { 25, 33, 33, 33, 25 }, new[] { "M10", "M14", "M11", "M12", "M13" }.Select(a => kept["ACHIEVEMENT_ID_" + a]));
     }
 
     [Fact]
@@ -289,7 +295,7 @@ public class StoreTests
     {
         string data = Game.NewFolder();
         var game = Game.Launch(data, ("Points", 1000), ("Theme Enabled", 1), ("FirstTime", 1)).Play("wait 4");
-        Shop.instance.BuyItem(60);
+        Shop.instance.BuyItem(51);
         game.Play("wait 9");
         Assert.Equal(1, PlayerPrefs.GetInt("RatingsAskingAllowed"));
         Assert.DoesNotContain(Engine.Printed, l => l.StartsWith(Prompt));

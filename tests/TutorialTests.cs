@@ -89,7 +89,7 @@ public class TutorialTests
     [Fact]
     public void APurchaseStageResumedMovesOnOnceAndOnlyForItsOwnItem()
     {
-        var game = Game.Launch(Game.NewFolder(), ("CurrentStage", 6), ("Points", 2), ("Item|80| Enabled", 1), ("Item|10| Enabled", 1))
+        var game = Game.Launch(Game.NewFolder(), ("CurrentStage", 6), ("Points", 2), ("Item|80| Enabled", 1), ("Item|31| Enabled", 1))
             .Play("wait 8", "tap OpenInventory", "wait 1");
         Assert.Equal(new[] { "Fish", "Aquarium" }, Rows());
         game.Play(Row(0), "wait 2");
