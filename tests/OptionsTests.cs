@@ -121,11 +121,14 @@ public class OptionsTests
     }
 
     [Fact]
-    public void ThePolishTableHoldsEveryEnglishId()
+    public void EveryTableHoldsEveryEnglishId()
     {
         Func<string, string[]> ids = language => File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Resources", "Localization", language + ".txt"))
             .Where(l => l.Contains('\t')).Select(l => l.Split('\t')[0]).OrderBy(id => id).ToArray();
-        Assert.Equal(ids("ENGLISH"), ids("POLISH"));
+        foreach (string language in new[] { "POLISH", "RUSSIAN", "JAPANESE", "KOREAN", "CHINESE_SIMPLIFIED", "ARABIC" })
+        {
+            Assert.Equal(ids("ENGLISH"), ids(language));
+        }
     }
 
     static readonly string[] FullSlide = { "press 259 28", "move 330 28", "move 400 28", "move 470 28", "move 545 28", "wait 0.5", "release", "wait 2" };
