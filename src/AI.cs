@@ -369,10 +369,11 @@ public class Inertia2
 		{
 			if (val1 > val2) Acceleration += 0.001f;
 			else Acceleration -= 0.001f;
+			Acceleration = Mathf.Clamp (Acceleration, - MaxAcceleration, MaxAcceleration);
 			
 			Velocity += Acceleration;
 			Velocity = Mathf.Clamp (Velocity, - MaxVelocity, MaxVelocity);
-			val2 += Acceleration;
+			val2 += Velocity;
 		}
 	}
 	

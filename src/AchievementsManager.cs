@@ -49,7 +49,6 @@ public class AchievementsManager : TSingleton<AchievementsManager>
             SaveGame.EventNumPointsChanged  += new System.Action<int>(EvNumPointsChanged);
             MainLoop.EventOnApplicationStart+= new System.Action(EvApplicationStart);
             MainLoop.EventOnApplicationResume+= new System.Action<eFishMood>(EvApplicationResume);
-            FishAI.EventFishCatchedFood     += new System.Action<GameObject>(EvFishCatchedFood);
             GameMenu.EventBtnGameCenterPressed += new System.Action(EvBtnGameCenterPressed);
 
             if (String.IsNullOrEmpty(PlayerPrefs.GetString("DateStartGame", string.Empty)))
@@ -226,7 +225,7 @@ public class AchievementsManager : TSingleton<AchievementsManager>
         {
 			int boughtCount = 0;
 			for (int i = 1; i <= 11; ++i)
-				boughtCount += PlayerPrefs.GetInt("achiev_itme|8"+i, 0);
+				boughtCount += PlayerPrefs.GetInt("achiev_itme|" + (80 + i), 0);
             TSingleton<IDGameCenterWrapper>.singleton.ReportAchievement(AchM13, Mathf.Round(100f * Mathf.Clamp01(boughtCount / 4f)));
         }
     }
@@ -254,11 +253,13 @@ public class AchievementsManager : TSingleton<AchievementsManager>
             DateTime coExitTime = Util.LoadTime("ExitTime");
             DateTime coCurrTime = DateTime.Now;
 
-            if (coExitTime.Year == coCurrTime.Year && coExitTime.Month == coCurrTime.Month && coExitTime.Day == coCurrTime.Day)
+            // A visit the day after the last one extends the streak, a later one breaks it; more
+            // visits the same day change nothing.
+            if (coExitTime.Date.AddDays(1) == coCurrTime.Date)
             {
                 ++SaveGame.Statistics_DayVisits;
             }
-            else
+            else if (coExitTime.Date != coCurrTime.Date)
             {
                 SaveGame.Statistics_DayVisits = 0;
             }
@@ -331,7 +332,7 @@ public class AchievementsManager : TSingleton<AchievementsManager>
 
     void EvFishCatchedFood(GameObject goFood)
     {
-        if (TSingleton<IDGameCenterWrapper>.singleton.IsAchievementCompleted(AchE06) == false)
+        if (TSingleton<IDGameCenterWrapper>.singleton.IsAchievementCompleted(AchE01) == false)
         {
             if (SaveGame.Points >= 5)
             {

@@ -168,9 +168,7 @@ public class DialogFadeInOut : DialogInOut
     {
         if (bVisible == true)
         {
-            // The curve is applied here and again inside SetBlend, so the final alpha is
-            // curve(curve(1)).
-            SetBlend(_Animation.Evaluate(1.0f));
+            SetBlend(1.0f);
             m_eState = EState.ACTIVE_GLOW;
             gameObject.SetActive(true);
             m_fTimer = _FadeInOutTime;

@@ -75,6 +75,8 @@ public class DialogManager : TSingleton<DialogManager>
 	{
 		if(m_vDialogs.ContainsKey(strDialogName))
 		{
+			// A destroyed dialog also leaves the opened list and gives up focus.
+			EvDialogEndHiding(strDialogName);
 			m_vDialogs.Remove(strDialogName);
 		}
 	}
@@ -97,7 +99,7 @@ public class DialogManager : TSingleton<DialogManager>
 	public void ShowDialog(string strDialogName){
 		if(m_vDialogs.ContainsKey(strDialogName)){
 			m_vDialogs[strDialogName].Visible = true;
-			if(m_coFocusDialog==null || !m_coFocusDialog.IsModal)
+			if(m_coFocusDialog==null || !m_coFocusDialog.IsModal || m_coFocusDialog==m_vDialogs[strDialogName])
 			{
 				if(!m_vOpenedDialogs.Contains(m_vDialogs[strDialogName]))
 				{

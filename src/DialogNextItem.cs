@@ -109,6 +109,7 @@ public class DialogNextItem : TDialog
         // thresholds of 100 and 200 with 150 points give 0.5.
         m_fTargetProgress = Mathf.InverseLerp(prev_item.WarunekPojawienia, item.WarunekPojawienia, SaveGame.Points);
 
+        m_fCurrentProgress = 0.0f;
         _ProgressBar.Wymiary.x = 0.5f;
         m_nMinutesToNextItem = SaveGame.CalcTimeHappyStateMinutes(item.WarunekPojawienia-SaveGame.Points);
 

@@ -8,7 +8,7 @@ public class DynamicLoader : MonoBehaviour
 	
 	void Start()
 	{
-		
+		internet = SystemManager.IsInternetConnection;
 	}
 	
     void Update()
@@ -27,7 +27,7 @@ public class DynamicLoader : MonoBehaviour
         	// again; a failed download is not retried.
         	bundle_loaded = true;
 
-        	WWW download = new WWW("http://www.content-host.example/bundles/Resource.unity3d");
+        	WWW download = new WWW("https://www.content-host.example/bundles/Resource.unity3d");
         	yield return download;
         	if (download.error == null) 
     		{

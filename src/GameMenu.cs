@@ -1038,14 +1038,12 @@ public class GameMenu : MonoBehaviour
             ShowBanner(true);
             return;
         }
-        // Closes the themes page even though the IAP page is the one open, and does not close
-        // IAPPage.
         if (button_id == Buttons.RestoreTransactions)
         {
             FlurryWrapper.logEvent("Restore IAP Pressed");
 
             SwithTo(PanelPage);
-            ThemesPage.SendMessage("CloseThemes", SendMessageOptions.DontRequireReceiver);
+            IAPPage.SendMessage("ClosePage", SendMessageOptions.DontRequireReceiver);
             // custom event
             if (EventBtnRestoreTransactionsPressed != null)
                 EventBtnRestoreTransactionsPressed();

@@ -19,14 +19,15 @@ public class GlitterControl : MonoBehaviour
 		}
 
 		emitter.emit = true;
-		// Each aphrodisiac starts its own 60 second timer; earlier timers still call Disable.
+		// Each aphrodisiac starts the 60 second timer again.
+		StopAllCoroutines();
 		StartCoroutine(DisableAfterTime(60.0f));
 	}
 
 	public void Disable()
 	{
-		// Emission stops only in theme 0, so in other themes the glitter keeps going.
-		if(emitter.enabled && SaveGame.SelectedTheme == 0)
+		// Emission stops in every theme but 10, whose glitter always runs.
+		if(emitter.enabled && SaveGame.SelectedTheme != 10)
 		{	
 			emitter.emit = false;
 		}

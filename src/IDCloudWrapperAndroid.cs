@@ -359,6 +359,7 @@ public class IDCloudWrapperAndroid
             PlayGameServices.setStateData(Prime31.Json.encode(m_vDataForCloud), 0);
 
             byte[] vData = System.Text.Encoding.Unicode.GetBytes(Prime31.Json.encode(m_vDataForCloud));
+            m_tSendingDataCRC = Util.GetCRC(vData);
 
             m_bIsSendingData = true;
 
@@ -399,12 +400,9 @@ public class IDCloudWrapperAndroid
     {
         if (cSnapshot.hasDataAvailable)
         {
-            // The checksum is taken from the first loaded snapshot only. Later loads keep the
-            // value set by uploads.
-            if (m_tCurrentCRC == null)
-            {
-                m_tCurrentCRC = Util.GetCRC(cSnapshot.snapshotData);
-            }
+            // The loaded snapshot is what the cloud holds now, so its checksum becomes current,
+            // even when another device changed it after this one's last upload.
+            m_tCurrentCRC = Util.GetCRC(cSnapshot.snapshotData);
 
             // Decoded as UTF-16 to match Save.
             m_strDataFromCloud = System.Text.Encoding.Unicode.GetString(cSnapshot.snapshotData);

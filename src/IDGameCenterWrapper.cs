@@ -493,6 +493,8 @@ public class IDGameCenterWrapper : TSingleton<IDGameCenterWrapper>
 	protected virtual void EvPlayerAuthenticatedFailed(string strError)
 	{
 		m_LoginCallback = null;
+		m_LoginCallback_string = null;
+		m_strLoginCallback_val = string.Empty;
 		
 		// Event player auth faild
 		if (EventPlayerAuthenticatedFailed != null)
@@ -604,6 +606,7 @@ public class IDGameCenterWrapper : TSingleton<IDGameCenterWrapper>
 		/**************************************/
 		public void Init( GCFriend gcFriend )
 		{
+			_Id				= gcFriend._Id;
 			_AvatarPath		= gcFriend._AvatarPath;
 			_Alias 			= gcFriend._Alias;
 			_Value 			= gcFriend._Value;

@@ -42,7 +42,7 @@ public class ItemStoneOfLove : MonoBehaviour
 			enabled = false;
 		}
 
-		m_COMaterial.SetFloat("_Lerp", _FadeAnim.Evaluate(m_fTimer/_FadeTime) );
+		m_COMaterial.SetFloat("_Blend", _FadeAnim.Evaluate(m_fTimer/_FadeTime) );
 	}
 
 	private void EvFishAteApgrodisiac(FishAI coFishAI)

@@ -11,7 +11,7 @@ public class Item_Movable : MonoBehaviour {
 	int item_id;
 	#region Methods
 
-	void Start()
+	void OnEnable()
 	{
 		SaveGame.MoveableItem ++;
 

@@ -42,11 +42,10 @@ public class LocalizationTextMesh : MonoBehaviour
 	protected Font					m_COFontDefault;
 	protected Texture				m_COFontTextureDefault;
 	/// <summary>
-	/// Starts at the enum's default value, so loading a language equal to that value at Start
-	/// changes neither font nor text.
+	/// Starts at no language, so the language applied at Start always sets font and text.
 	/// </summary>
 	protected LocalizationManager.ELanguageID
-									m_eCurrLanguage;
+									m_eCurrLanguage = (LocalizationManager.ELanguageID)(-1);
 
 	#endregion
 

@@ -21,6 +21,7 @@ public class LocalizationTexture : MonoBehaviour
 	void OnDestroy()
 	{
 		LocalizationManager.EventNewLanguageLoaded -= EvNewLanguageLoaded;
+		Destroy( m_COMaterial );
 	}
 	#endregion
 

@@ -136,6 +136,7 @@ public class NextItemPopup : MonoBehaviour
 	public void Hide()
 	{
 		// Starts the fade-out from full alpha even if the fade-in had not finished.
+		blend1 = 1.0f;
 		SetFade( 1.0f );
 		m_eState = EState.FADE_OUT;
 		enabled = true;
@@ -164,7 +165,9 @@ public class NextItemPopup : MonoBehaviour
 		//progress_bar
 		target_progress = Mathf.InverseLerp( prev_item.WarunekPojawienia, item.WarunekPojawienia, SaveGame.Points );
 		progress_bar_delay = 1.0f;
+		progress = 0.0f;
 		ProgressBar.Wymiary.x = 0.5f;
+		ProgressBar.UpdateSize();
 		
 		// Each missing point counts as 10 minutes: 5 points short gives 50 (minutes label), 10
 		// short gives 100 (hours label).

@@ -106,9 +106,8 @@ public class SaveGame : MonoBehaviour
         //save it to singleton
         instance = this;
 
-        // This runs before mPoints is loaded below, so it reads whatever the static held before
-        // this Awake.
-        if (Points >= 2)
+        // Reads the saved points, since mPoints is loaded below.
+        if (PlayerPrefs.GetInt("Points",0) >= 2)
             PlayerPrefs.SetInt("Theme Enabled", 1);
 
 		MoveableItem = 0;

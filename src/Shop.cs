@@ -121,6 +121,7 @@ public class Shop : MonoBehaviour {
 		if( obj ) {
 			thePrefab  = (GameObject)Instantiate (obj);
 			thePrefab.BroadcastMessage ("CreatedFromSave", SendMessageOptions.DontRequireReceiver);
+			((item_info)thePrefab.AddComponent (typeof(item_info))).Typ = eTypPrzedmiotu.Themes;
 			m_vVisibleItems.Add( thePrefab );
 		}
 	}
@@ -136,6 +137,9 @@ public class Shop : MonoBehaviour {
 					prefab = (GameObject)Instantiate ( obj );
 					prefab.BroadcastMessage ("CreatedFromSave", SendMessageOptions.DontRequireReceiver);
 					prefab.BroadcastMessage ("OnCreated", shopItem.SaveID, SendMessageOptions.DontRequireReceiver);	
+					item_info item_info = (item_info)prefab.AddComponent (typeof(item_info));
+					item_info.save_id = shopItem.SaveID;
+					item_info.Typ = shopItem.Typ;
 					m_vVisibleItems.Add( prefab );
 				}
 			}

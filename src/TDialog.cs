@@ -148,8 +148,7 @@ public class TDialog : MonoBehaviour
 	
 	protected virtual void ButtonPressed(string strName)
 	{
-		// Needs a parent transform; a root-level dialog throws here.
-		print("Mouse button pressed on " + strName + " Parent -> "+transform.parent.name);
+		print("Mouse button pressed on " + strName + " Parent -> "+(transform.parent ? transform.parent.name : string.Empty));
 	}
 	
 	/// <summary>

@@ -87,7 +87,7 @@ public class Tapjoy : MonoBehaviour, ITapjoyEvent
 		}
 	}
 	
-	void OnDisable()
+	void OnDestroy()
 	{
 		// Remove Event Handlers
 		TapjoyPlugin.connectCallSucceeded -= HandleTapjoyConnectSuccess;

@@ -393,14 +393,15 @@ public class Tutorial : MonoBehaviour
     }
 
     /// <summary>
-    /// Each flag only lets its step advance the stage once per session; the flags are not saved.
+    /// A step advances the stage only at the stage that waits for it, and each flag lets it do so
+    /// once per session; the flags are not saved.
     /// </summary>
     public void setTutorialStageDone(TutorialStages ts)
     {
         switch (ts)
         {
             case TutorialStages.eTutorialAkwarium:
-                if (!TutorialAkwarium)
+                if (!TutorialAkwarium && SaveGame.CurrentStage == 2)
                 {
                     TutorialAkwarium = true;
                     NextStage();
@@ -408,7 +409,7 @@ public class Tutorial : MonoBehaviour
                 break;
 
             case TutorialStages.eTutorialGravel:
-                if (!TutorialGravel)
+                if (!TutorialGravel && SaveGame.CurrentStage == 4)
                 {
                     TutorialGravel = true;
                     NextStage();
@@ -416,7 +417,7 @@ public class Tutorial : MonoBehaviour
                 break;
 
             case TutorialStages.eTutorialJedzenie:
-                if(!TutorialJedzenie)
+                if(!TutorialJedzenie && SaveGame.CurrentStage == 10)
                 {          
                  	TutorialJedzenie = true;
 	                GameMenu.instance.ShowPointsPopup(1);
@@ -426,7 +427,7 @@ public class Tutorial : MonoBehaviour
                 break;
 
             case TutorialStages.eTutorialPlant:
-                if (!TutorialPlant)
+                if (!TutorialPlant && SaveGame.CurrentStage == 16)
                 {
                     TutorialPlant = true;               
 					GameMenu.instance.ShowPointsPopup(1);
@@ -436,7 +437,7 @@ public class Tutorial : MonoBehaviour
                 break;
 
             case TutorialStages.eTutorialRyba:
-                if (!TutorialRyba)
+                if (!TutorialRyba && SaveGame.CurrentStage == 6)
                 {
                     TutorialRyba = true;
                     NextStage();

@@ -223,13 +223,9 @@ public static class Util
 	{
 	    try
 	    {
-            // The file is written under the name given; the path built next assumes it lands in
-            // persistentDataPath.
-            Application.CaptureScreenshot(strFileName);
-
-            string strPath = Application.persistentDataPath + "/" + strFileName;
-
-            ShareImage(strPath, strAlbumName, strTitle, strSubject, strText, actionCanceled, actionCompleted);
+            // The screen is rendered and written now, under persistentDataPath, so the share finds
+            // the file.
+            ShareImage(strFileName, GetScreenShot(Camera.main, Screen.width, Screen.height, 24), strAlbumName, strTitle, strSubject, strText, actionCanceled, actionCompleted);
         }
         catch (Exception exception)
         {

@@ -61,10 +61,10 @@ public class VerticalScroll : MonoBehaviour
 			grabed = false;
 			OgraniczSlidera();
 		}
-		else
+		else if(AutoScroll && !grabed)
 		{
-			// Frames without a release drift upward 0.02 per frame; past MaxY the view jumps back
-			// to -9.6 to loop.
+			// With auto-scroll on and no finger on the list, it drifts upward 0.02 per frame; past
+			// MaxY the view jumps back to -9.6 to loop.
 			selector_y_target += 0.02f;
 			if(selector_y_target > MaxY)
 			{

@@ -126,7 +126,7 @@ public class ZALNORIA_MeshQuad : MonoBehaviour
 		
 		m_Mesh.vertices = vVertices;
 		
-		// With colors off, colors set by an earlier run stay on the reused mesh.
+		// With colors off, colors set by an earlier run are cleared from the reused mesh.
 		if( _AssignVertexColors )
 		{
 			Color[] pColors = new Color[ vVertices.Length ];
@@ -136,6 +136,8 @@ public class ZALNORIA_MeshQuad : MonoBehaviour
 
 			m_Mesh.colors = pColors;
 		}
+		else
+			m_Mesh.colors = new Color[0];
 		
 		m_Mesh.uv = vUVs;
 		m_Mesh.triangles = pIndices;

@@ -203,11 +203,11 @@ public class FishTests
         }
     }
 
-    // The stone of love's fade (0 hidden, 1 shown; a value never set reads 0, as in Unity).
-    static float Lerp(Material stone)
+    // The stone of love's fade (0 hidden, 1 shown).
+    static float Blend(Material stone)
     {
         var floats = (Dictionary<string, float>)typeof(Material).GetField("m_Floats", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(stone);
-        return floats.GetValueOrDefault("_Lerp");
+        return floats.GetValueOrDefault("_Blend");
     }
 
     // Feeds the love food a day and a half after the last time; 1 if a new fish is on its way.
@@ -228,9 +228,9 @@ public class FishTests
         string data = Game.NewFolder();
         var game = Game.Launch(data, With(("Item|5| Enabled", 1), ("FoodType", 3), ("Item|77| Enabled", 1))).Play("wait 4");
         Material stone = ((ItemStoneOfLove)Object.FindObjectOfType(typeof(ItemStoneOfLove))).renderer.material;
-        Assert.Equal(0, Lerp(stone));
+        Assert.Equal(0, Blend(stone));
         Assert.Equal(1, FeedOnAStraightDay(game));
-        Assert.True(Until(game, () => Lerp(stone) == 1, 1));
+        Assert.True(Until(game, () => Blend(stone) == 1, 1));
 
         SaveTime("TimeAddNewFish", DateTime.Now.AddHours(-11));
         game.Play("pause", "resume");

@@ -51,15 +51,25 @@ public class StoreTests
         return TSingleton<IDGameCenterWrapper>.singleton.IsGameCenterReady();
     }
 
-    // The points in the saved game the cloud holds (UTF-16 JSON), or null.
-    static string CloudPoints()
+    // The saved game the cloud holds (UTF-16 JSON, in base64 in the file), or null.
+    static string CloudData()
     {
         if (!File.Exists(PlayGameServices.CloudFile))
         {
             return null;
         }
-        Match data = Regex.Match(File.ReadAllText(PlayGameServices.CloudFile), "\"data\": \"([^\"]*)\"");
-        string json = System.Text.Encoding.Unicode.GetString(Convert.FromBase64String(data.Groups[1].Value));
+        return Regex.Match(File.ReadAllText(PlayGameServices.CloudFile), "\"data\": \"([^\"]*)\"").Groups[1].Value;
+    }
+
+    // The points in that saved game, or null.
+    static string CloudPoints()
+    {
+        string data = CloudData();
+        if (data == null)
+        {
+            return null;
+        }
+        string json = System.Text.Encoding.Unicode.GetString(Convert.FromBase64String(data));
         return Regex.Match(json, "\"Points\":\"(\\d+)\"").Groups[1].Value;
     }
 
@@ -173,6 +183,16 @@ public class StoreTests
             game.Play("wait 1");
             Assert.Equal("64", CloudPoints());
 
+            // Another device saves 50 points; signing in again loads them, the merge keeps the
+            // higher 64 and sends them, since the cloud no longer holds what this device sent.
+            string sent = CloudData();
+            string other = System.Text.Encoding.Unicode.GetString(Convert.FromBase64String(sent)).Replace("\"Points\":\"64\"", "\"Points\":\"50\"");
+            File.WriteAllText(PlayGameServices.CloudFile, File.ReadAllText(PlayGameServices.CloudFile).Replace(sent, Convert.ToBase64String(System.Text.Encoding.Unicode.GetBytes(other))));
+            Assert.Equal("50", CloudPoints());
+            game.Play(ToOptions).Play("tap GooglePlus", "wait 1", "tap GooglePlus", "wait 1");
+            Assert.Equal(64, SaveGame.Points);
+            Assert.Equal("64", CloudPoints());
+
             Launch(Game.NewFolder(), ("Points", 5), ("FirstTime", 1)).Play("wait 4");
             Assert.Equal(64, SaveGame.Points);
             Assert.Equal(64, PlayerPrefs.GetInt("Points"));
@@ -213,7 +233,7 @@ public class StoreTests
         string data = Game.NewFolder();
         Engine.DataPath = data;
         Util.SaveTime("DateStartGame", DateTime.Now.AddDays(-8));
-        var game = Game.Launch(data, ("Points", 5), ("Theme Enabled", 1), ("FirstTime", 1)).Play("wait 4");
+        var game = Game.Launch(data, ("Points", 5), ("Theme Enabled", 1), ("FirstTime", 1), ("achiev_itme|90", 1)).Play("wait 4");
         Assert.True(Ready());
         OptionsPage options = (OptionsPage)Object.FindObjectOfType(typeof(OptionsPage));
         game.Play(ToOptions).Play("tap GooglePlus", "wait 1");
@@ -224,9 +244,9 @@ public class StoreTests
         Assert.Equal("On", options.GooglePlusText.text);
 
         // Signed out, a plant, a stone, the driftwood, the clock, a backdrop and the wreck are bought
-        // (a quarter of the four plants and backdrops, a third of the three rocks, driftwoods and
-        // clocks, the wreck's own whole); the Game Center button signs in, then sends the week since
-        // the first launch and shows the achievements.
+        // (a quarter of the four plants, half the four backdrops with backdrop 90 bought before, a
+        // third of the three rocks, driftwoods and clocks, the wreck's own whole); the Game Center
+        // button signs in, then sends the week since the first launch and shows the achievements.
         game.Play("tap GooglePlus", "wait 1", "tap MainPanel", "wait 1", "tap MainPanel", "wait 1");
         foreach (int id in new[] { 21, 31, 41, 62, 81, 51 })
         {
@@ -244,7 +264,26 @@ public class StoreTests
         var kept = Enumerable.Range(0, PlayerPrefsWrapper.GetIntSecure("NumCashedAchievements")).ToDictionary(
             i => PlayerPrefsWrapper.GetStringSecure("Achieve_Cashed_id" + i, ""), i => PlayerPrefsWrapper.GetFloatSecure("Achieve_Cashed_val" + i));
         Assert.Equal(27, kept["ACHIEVEMENT_ID_E08"]);
-        Assert.Equal(new float[] { 25, 33, 33, 33, 25 }, new[] { "M10", "M14", "M11", "M12", "M13" }.Select(a => kept["ACHIEVEMENT_ID_" + a]));
+        Assert.Equal(new float[] { 25, 33, 33, 33, 50 }, new[] { "M10", "M14", "M11", "M12", "M13" }.Select(a => kept["ACHIEVEMENT_ID_" + a]));
+    }
+
+    [Fact]
+    public void AVisitTheDayAfterTheLastExtendsTheStreakOfDaysAndOneTheSameDayLeavesIt()
+    {
+        // The day must not turn between the saved exit and the launch.
+        while (DateTime.Now.TimeOfDay > new TimeSpan(23, 59, 30))
+        {
+            System.Threading.Thread.Sleep(1000);
+        }
+        foreach (var (exit, visits, fourDays) in new[] { (DateTime.Today.AddHours(-12), 4, true), (DateTime.Now, 3, false) })
+        {
+            string data = Game.NewFolder();
+            Engine.DataPath = data;
+            Util.SaveTime("ExitTime", exit);
+            Game.Launch(data, ("Points", 5), ("FirstTime", 1), ("Statistics_DayVisits", 3)).Play("wait 4");
+            Assert.Equal(visits, SaveGame.Statistics_DayVisits);
+            Assert.Equal(fourDays, TSingleton<IDGameCenterWrapper>.singleton.IsAchievementCompleted("ACHIEVEMENT_ID_E02"));
+        }
     }
 
     [Fact]

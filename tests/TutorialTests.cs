@@ -135,4 +135,14 @@ public class TutorialTests
             Tutorial.EventEndTutorial -= end;
         }
     }
+
+    [Fact]
+    public void FoodBoughtInALaterSessionAfterTheTutorialMovesNoStageAndPaysNoPoint()
+    {
+        var game = Game.Launch(Game.NewFolder(), ("Points", 100), ("FirstTime", 1), ("Theme Enabled", 1), ("CurrentStage", 21), ("Item|1| Enabled", 1))
+            .Play("wait 6", "tap OpenInventory", "wait 1");
+        Assert.Equal("Blue food", Rows()[2]);
+        game.Play(Row(2), "wait 2");
+        Assert.Equal((21, 100), StageAndPoints());
+    }
 }
