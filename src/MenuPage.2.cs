@@ -70,13 +70,13 @@ public class ThemeSelector : MonoBehaviour {
 	/// </summary>
 	public void AddItem(int i, int id, Texture2D icon)
 	{
-		float xxx = i * dx;
+		float x = i * dx;
 		if(ItemPrefab != null)
 		{
 			GameObject obj = (GameObject)Instantiate(ItemPrefab);
 			obj.transform.parent = SelectorRoot.transform;
 			obj.transform.localScale = Vector3.one;
-			obj.transform.localPosition = new Vector3(xxx, 0, 0);
+			obj.transform.localPosition = new Vector3(x, 0, 0);
 			ThemeItem script = (ThemeItem)obj.GetComponent(typeof(ThemeItem));
 			script.UpdateIcon(icon);
 			script.UpdateID(id);
