@@ -784,8 +784,7 @@ public class GameMenu : MonoBehaviour
 
     public static bool CheckScreenKeyboardAvailable()
     {
-        bool bAvailable = true;
-        return bAvailable;
+        return true;
     }
 
     void HandleOptions(Buttons button_id)
