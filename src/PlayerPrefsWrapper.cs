@@ -47,15 +47,15 @@ public static class PlayerPrefsWrapper
 			} );
 			s_SetPrefs[ 1 ] = new PlayerPrefsWrapper.SecurePrefs.SetKeyDelegate( ( string name, string value ) =>
 			{
-				int value2 = int.Parse( value );
-				PlayerPrefsWrapper.SetInt( name, value2 );
-				return value2;
+				int intValue = int.Parse( value );
+				PlayerPrefsWrapper.SetInt( name, intValue );
+				return intValue;
 			} );
 			s_SetPrefs[ 0 ] = new PlayerPrefsWrapper.SecurePrefs.SetKeyDelegate( ( string name, string value ) =>
 			{
-				float num = float.Parse( value );
+				float floatValue = float.Parse( value );
 				PlayerPrefsWrapper.SetFloat( name, float.Parse( value ) );
-				return num;
+				return floatValue;
 			} );
 		}
 		public static bool HasKey( string name )
@@ -64,8 +64,8 @@ public static class PlayerPrefsWrapper
 		}
 		public static bool HasKey( string name, bool allowUncrypted )
 		{
-			string name2 = PlayerPrefsWrapper.Encrypt( name );
-			if( PlayerPrefsWrapper.HasKey( name2 ) )
+			string encryptedName = PlayerPrefsWrapper.Encrypt( name );
+			if( PlayerPrefsWrapper.HasKey( encryptedName ) )
 			{
 				return true;
 			}
@@ -77,10 +77,10 @@ public static class PlayerPrefsWrapper
 		}
 		public static void DeleteKey( string name, bool allowUncrypted )
 		{
-			string text = PlayerPrefsWrapper.Encrypt( name );
-			if( PlayerPrefsWrapper.HasKey( text ) )
+			string encryptedName = PlayerPrefsWrapper.Encrypt( name );
+			if( PlayerPrefsWrapper.HasKey( encryptedName ) )
 			{
-				PlayerPrefsWrapper.DeleteKey( text );
+				PlayerPrefsWrapper.DeleteKey( encryptedName );
 			}
 			if( allowUncrypted && PlayerPrefsWrapper.HasKey( name ) )
 			{
@@ -155,17 +155,17 @@ public static class PlayerPrefsWrapper
 		}
 		private static void SetString( string name, string value, PlayerPrefsWrapper.SecurePrefs.KeyType type )
 		{
-			string name2 = PlayerPrefsWrapper.Encrypt( name );
-			string value2 = PlayerPrefsWrapper.Encrypt( value );
-			PlayerPrefsWrapper.SetString( name2, value2 );
+			string encryptedName = PlayerPrefsWrapper.Encrypt( name );
+			string encryptedValue = PlayerPrefsWrapper.Encrypt( value );
+			PlayerPrefsWrapper.SetString( encryptedName, encryptedValue );
 		}
 		private static string GetString( string name, string defaultValue, PlayerPrefsWrapper.SecurePrefs.KeyType type )
 		{
-			string name2 = PlayerPrefsWrapper.Encrypt( name );
+			string encryptedName = PlayerPrefsWrapper.Encrypt( name );
 			string result;
-			if( PlayerPrefsWrapper.HasKey( name2 ) )
+			if( PlayerPrefsWrapper.HasKey( encryptedName ) )
 			{
-				string strEncrypted = PlayerPrefsWrapper.GetString( name2, string.Empty );
+				string strEncrypted = PlayerPrefsWrapper.GetString( encryptedName, string.Empty );
 				string text = PlayerPrefsWrapper.Decrypt( strEncrypted );
 				result = text;
 			}
