@@ -166,8 +166,7 @@ public static class PlayerPrefsWrapper
 			if( PlayerPrefsWrapper.HasKey( encryptedName ) )
 			{
 				string strEncrypted = PlayerPrefsWrapper.GetString( encryptedName, string.Empty );
-				string text = PlayerPrefsWrapper.Decrypt( strEncrypted );
-				result = text;
+				result = PlayerPrefsWrapper.Decrypt( strEncrypted );
 			}
 			else
 			{
