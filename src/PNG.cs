@@ -52,7 +52,7 @@ public	static	void	correctCRCsInPNG(byte[]	PNG_FILE)
 		{
 			int data_len = 0;
 			for( int i = 0; i < 4; i++)  // bajty na długość bufforu w big endian
-				data_len += (PNG_FILE[offset+i]) << ((8*((3 - i)))%32);
+				data_len += PNG_FILE[offset+i] << (8*(3 - i));
 
 			uint	new_CRC_of_file = 0;
 	
