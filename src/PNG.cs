@@ -16,7 +16,7 @@ public static void make_crc_table()
     for ( int k = 0; k < 8; k++)
     {
 	      if ((c & 1) == 1)
-	        c = (uint) (0xedb88320 ^ (c >> 1));
+	        c = 0xedb88320 ^ (c >> 1);
       else
         c = c >> 1;
     }
