@@ -89,17 +89,17 @@ public class MainLoop : MonoBehaviour
                 {
                     int nPoints = 0;
                     //1. GŁODNA
-                    if(SaveGame.HungerMinutes <= 2880 && nMinuty > 0) // do 48 hours, hungry
+                    if(SaveGame.HungerMinutes <= SaveGame.MAX_TIME_HUNGER_HAPPY && nMinuty > 0) // do 48 hours, hungry
                     {
-                        int nMinutyPrzyrost = Mathf.Clamp(nMinuty, 0, 2880 - SaveGame.HungerMinutes);
+                        int nMinutyPrzyrost = Mathf.Clamp(nMinuty, 0, SaveGame.MAX_TIME_HUNGER_HAPPY - SaveGame.HungerMinutes);
                         SaveGame.HungerMinutes += nMinutyPrzyrost;
                         nPoints += SaveGame.AddPointsHappyState(nMinutyPrzyrost);
                         nMinuty -= nMinutyPrzyrost;
                     }
                     //2. ZŁA
-                    if(SaveGame.HungerMinutes <= 7200 && nMinuty > 0) // do 5days more, mad
+                    if(SaveGame.HungerMinutes <= SaveGame.MAX_TIME_HUNGER_AGRESSIVE && nMinuty > 0) // do 5days more, mad
                     {
-                        int nMinutyPrzyrost = Mathf.Clamp(nMinuty, 0, 7200 - SaveGame.HungerMinutes);
+                        int nMinutyPrzyrost = Mathf.Clamp(nMinuty, 0, SaveGame.MAX_TIME_HUNGER_AGRESSIVE - SaveGame.HungerMinutes);
                         SaveGame.HungerMinutes += nMinutyPrzyrost;
                         nPoints += SaveGame.AddPointsAgressiveState(nMinutyPrzyrost);
                         nMinuty -= nMinutyPrzyrost;

@@ -331,8 +331,8 @@ public class Shop : MonoBehaviour {
 				// Estimates time until the next unlock across three hunger stages in order: up to
 				// 2880 minutes, then up to 7200, then beyond. Each stage adds points until the
 				// deficit p is covered.
-				if( SaveGame.HungerMinutes <= 2880 ) {
-					points1 = SaveGame.CalcPointsHappyState(2880-SaveGame.HungerMinutes);
+				if( SaveGame.HungerMinutes <= SaveGame.MAX_TIME_HUNGER_HAPPY ) {
+					points1 = SaveGame.CalcPointsHappyState(SaveGame.MAX_TIME_HUNGER_HAPPY-SaveGame.HungerMinutes);
 					if( points1 >= p ) {
 						IDEtceteraWrapper.ScheduleNotification( SaveGame.CalcTimeHappyStateSeconds(p), "iQuarium", TSingleton<LocalizationManager>.singleton.GetText("IQ_025"), "PLAY" );
 						return;
@@ -341,10 +341,10 @@ public class Shop : MonoBehaviour {
 					}
 				}
 				
-				if( SaveGame.HungerMinutes <= 7200 ) {
+				if( SaveGame.HungerMinutes <= SaveGame.MAX_TIME_HUNGER_AGRESSIVE ) {
 					// The clamp keeps the second stage from counting minutes that were already
 					// counted in the first.
-					points2 = SaveGame.CalcPointsAgressiveState( 7200-Mathf.Clamp(SaveGame.HungerMinutes, 2880, 7200));
+					points2 = SaveGame.CalcPointsAgressiveState( SaveGame.MAX_TIME_HUNGER_AGRESSIVE-Mathf.Clamp(SaveGame.HungerMinutes, SaveGame.MAX_TIME_HUNGER_HAPPY, SaveGame.MAX_TIME_HUNGER_AGRESSIVE));
 					if( points1+points2 >= p ) {
 						points2 = p-points1;
 						int t = time + SaveGame.CalcTimeAgressiveStateSeconds(points2);
