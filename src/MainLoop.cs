@@ -189,8 +189,8 @@ public class MainLoop : MonoBehaviour
         // is marked clean. Resuming cancels the reminders and awards points for the time away.
         if (pause)
         {
-            IDEtceteraWrapper.ScheduleNotification(7 * 24 * 60 * 60, "iQuarium", LocalizationManager.singleton.GetText("IQ_047"), "PLAY");
-            IDEtceteraWrapper.ScheduleNotification(21 * 24 * 60 * 60, "iQuarium", LocalizationManager.singleton.GetText("IQ_048"), "PLAY");
+            IDEtceteraWrapper.ScheduleNotification(SaveGame.NOTIFICATION_TIME_FISH_STARVING, "iQuarium", LocalizationManager.singleton.GetText("IQ_047"), "PLAY");
+            IDEtceteraWrapper.ScheduleNotification(SaveGame.NOTIFICATION_TIME_FISH_DYING, "iQuarium", LocalizationManager.singleton.GetText("IQ_048"), "PLAY");
             FlurryWrapper.endTimedEvent("Enter Game");
             FlurryWrapper.logEvent("Left Game");
             PlayerPrefs.SetInt("QuitWasOK", 1);
