@@ -43,7 +43,7 @@ public class CameraControl : MonoBehaviour {
         // Only an index; it is reduced modulo the number of reported targets when used, so it
         // never needs to match the fish count.
         target_fish_id = UnityEngine.Random.Range(0, 20);
-        Invoke("LosujNowyTarget", (float)UnityEngine.Random.Range(20.0F, 60.0F));
+        Invoke("LosujNowyTarget", UnityEngine.Random.Range(20.0F, 60.0F));
     }
 	
 	// Update is called once per frame
