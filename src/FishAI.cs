@@ -803,7 +803,7 @@ public class FishAI : MonoBehaviour {
 
 		Jedzenie food = jedzenie.GetComponent<Jedzenie>();
 
-		FishTextureChanger ftc = base.gameObject.GetComponentInChildren<FishTextureChanger>();
+		FishTextureChanger ftc = gameObject.GetComponentInChildren<FishTextureChanger>();
 		switch (food._FoodType)
 		{
 			case Jedzenie.EFoodType.Orange:
