@@ -9,7 +9,7 @@ using UnityEngine;
 using Object = UnityEngine.Object;
 using Xunit;
 
-// Issue 8: the options page and its toggles, the language carousel and the Polish table, the
+// The options page and its toggles, the language carousel and the Polish table, the
 // baby-mode dialog, the help and credits scrolls, the news page and board, the photo.
 public class OptionsTests
 {

@@ -6,7 +6,7 @@ using UnityEngine;
 using Object = UnityEngine.Object;
 using Xunit;
 
-// The shop (issue 6): the inventory, buying and selling, new and next items, moving and growing
+// The shop: the inventory, buying and selling, new and next items, moving and growing
 // items, the clock, the fish's name, the themes and theme 9's launchers.
 public class ShopTests
 {

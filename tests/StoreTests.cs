@@ -9,7 +9,7 @@ using UnityEngine;
 using Object = UnityEngine.Object;
 using Xunit;
 
-// Issue 9: the in-app store and its pages, restore, free points, the cloud save, sign-in and
+// The in-app store and its pages, restore, free points, the cloud save, sign-in and
 // achievements, reminders, analytics and the rating prompt.
 public class StoreTests
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using Object = UnityEngine.Object;
 using Xunit;
 
-// The tutorial (issue 7): a first launch leads through stages 1 to 20; purchase stages, the back
+// The tutorial: a first launch leads through stages 1 to 20; purchase stages, the back
 // key and a returning player.
 public class TutorialTests
 {
