@@ -89,17 +89,17 @@ public class MainLoop : MonoBehaviour
                 {
                     int nPoints = 0;
                     //1. GŁODNA
-                    if(SaveGame.HungerMinutes <= 2880 && nMinuty > 0) // do 48 hours, hungry
+                    if(SaveGame.HungerMinutes <= SaveGame.MAX_TIME_HUNGER_HAPPY && nMinuty > 0) // do 48 hours, hungry
                     {
-                        int nMinutyPrzyrost = Mathf.Clamp(nMinuty, 0, 2880 - SaveGame.HungerMinutes);
+                        int nMinutyPrzyrost = Mathf.Clamp(nMinuty, 0, SaveGame.MAX_TIME_HUNGER_HAPPY - SaveGame.HungerMinutes);
                         SaveGame.HungerMinutes += nMinutyPrzyrost;
                         nPoints += SaveGame.AddPointsHappyState(nMinutyPrzyrost);
                         nMinuty -= nMinutyPrzyrost;
                     }
                     //2. ZŁA
-                    if(SaveGame.HungerMinutes <= 7200 && nMinuty > 0) // do 5days more, mad
+                    if(SaveGame.HungerMinutes <= SaveGame.MAX_TIME_HUNGER_AGRESSIVE && nMinuty > 0) // do 5days more, mad
                     {
-                        int nMinutyPrzyrost = Mathf.Clamp(nMinuty, 0, 7200 - SaveGame.HungerMinutes);
+                        int nMinutyPrzyrost = Mathf.Clamp(nMinuty, 0, SaveGame.MAX_TIME_HUNGER_AGRESSIVE - SaveGame.HungerMinutes);
                         SaveGame.HungerMinutes += nMinutyPrzyrost;
                         nPoints += SaveGame.AddPointsAgressiveState(nMinutyPrzyrost);
                         nMinuty -= nMinutyPrzyrost;
@@ -189,8 +189,8 @@ public class MainLoop : MonoBehaviour
         // is marked clean. Resuming cancels the reminders and awards points for the time away.
         if (pause)
         {
-            IDEtceteraWrapper.ScheduleNotification(7 * 24 * 60 * 60, "iQuarium", LocalizationManager.singleton.GetText("IQ_047"), "PLAY");
-            IDEtceteraWrapper.ScheduleNotification(21 * 24 * 60 * 60, "iQuarium", LocalizationManager.singleton.GetText("IQ_048"), "PLAY");
+            IDEtceteraWrapper.ScheduleNotification(SaveGame.NOTIFICATION_TIME_FISH_STARVING, "iQuarium", LocalizationManager.singleton.GetText("IQ_047"), "PLAY");
+            IDEtceteraWrapper.ScheduleNotification(SaveGame.NOTIFICATION_TIME_FISH_DYING, "iQuarium", LocalizationManager.singleton.GetText("IQ_048"), "PLAY");
             FlurryWrapper.endTimedEvent("Enter Game");
             FlurryWrapper.logEvent("Left Game");
             PlayerPrefs.SetInt("QuitWasOK", 1);

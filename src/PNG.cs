@@ -16,7 +16,7 @@ public static void make_crc_table()
     for ( int k = 0; k < 8; k++)
     {
 	      if ((c & 1) == 1)
-	        c = (uint) (0xedb88320 ^ (c >> 1));
+	        c = 0xedb88320 ^ (c >> 1);
       else
         c = c >> 1;
     }
@@ -52,7 +52,7 @@ public	static	void	correctCRCsInPNG(byte[]	PNG_FILE)
 		{
 			int data_len = 0;
 			for( int i = 0; i < 4; i++)  // bajty na długość bufforu w big endian
-				data_len += (PNG_FILE[offset+i]) << ((8*((3 - i)))%32);
+				data_len += PNG_FILE[offset+i] << (8*(3 - i));
 
 			uint	new_CRC_of_file = 0;
 	
