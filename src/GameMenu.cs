@@ -1160,11 +1160,11 @@ public class GameMenu : MonoBehaviour
             PlayerPrefs.SetInt("QuitLevel", 0);
 
             // Schedule Notification #1
-            IDEtceteraWrapper.ScheduleNotification(604800,
+            IDEtceteraWrapper.ScheduleNotification(SaveGame.NOTIFICATION_TIME_FISH_STARVING,
                 "iQuarium", TSingleton<LocalizationManager>.singleton.GetText("IQ_047"), "PLAY");
 
             // Schedule Notification #2
-            IDEtceteraWrapper.ScheduleNotification(1814400,
+            IDEtceteraWrapper.ScheduleNotification(SaveGame.NOTIFICATION_TIME_FISH_DYING,
                 "iQuarium", TSingleton<LocalizationManager>.singleton.GetText("IQ_048"), "PLAY");
 
             // Listeners run before Application.Quit, because nothing after that call can be
