@@ -279,13 +279,13 @@ public class DialogManager : TSingleton<DialogManager>
 	{
 		float offsetCZ = (_Camera.farClipPlane - _Camera.nearClipPlane) / (m_vOpenedDialogs.Count+2);
 		
-		Vector3 vCARot = _Camera.transform.position;
+		Vector3 vCamPos = _Camera.transform.position;
 		Vector3 vPos;
 		for(int i=0; i<m_vOpenedDialogs.Count; ++i)
 		{
 			vPos = m_vOpenedDialogs[i].transform.position;
 			// Only z changes; x and y keep their current world values.
-			vPos.z = (_Camera.transform.forward*(_Camera.farClipPlane - (i+2)*offsetCZ)).z + vCARot.z;
+			vPos.z = (_Camera.transform.forward*(_Camera.farClipPlane - (i+2)*offsetCZ)).z + vCamPos.z;
 			m_vOpenedDialogs[i].transform.position = vPos;
 		}
 	}
