@@ -11,9 +11,6 @@ public class WjazdPiasku : MonoBehaviour {
 	{
 	}
 	
-	/// <summary>
-	/// Has no callers here and is never called by name.
-	/// </summary>
 	void StartWpadania()
 	{
 		for (int i = 0; i != AnimacjeWlotu.Length; ++i)
